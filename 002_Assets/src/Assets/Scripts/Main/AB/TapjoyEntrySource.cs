@@ -1,0 +1,10 @@
+public enum TapjoyEntrySource
+{
+	Invalid,
+	MachineScreen,
+	MainHUD,
+	ResourceInfoDialog,
+	TapjoySalePopup,
+	OutOfResource,
+	ResourceOfferPopup
+}

@@ -1,0 +1,7 @@
+public enum UIButtonSource
+{
+	Invalid,
+	BottomHUDFreePremium,
+	TopHUDFreePremium,
+	OutOfGemsFreePremium
+}

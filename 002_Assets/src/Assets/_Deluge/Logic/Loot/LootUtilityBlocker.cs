@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class LootUtilityBlocker : MonoBehaviour
+{
+    public abstract bool IsActive { get; }
+}

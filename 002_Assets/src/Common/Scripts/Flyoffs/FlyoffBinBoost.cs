@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class FlyoffBinBoost : FlyoffBinPrize
+{
+	public BoostType BoostType
+	{
+		get; set;
+	}
+}

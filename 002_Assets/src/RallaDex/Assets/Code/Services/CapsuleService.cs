@@ -1,0 +1,8 @@
+public enum CapsuleType
+{
+    Invalid,
+    Claw,
+    Boost,
+    Resource,
+    MysteryReward,
+}

@@ -1,0 +1,16 @@
+public enum ClawBonusType
+{
+    Invalid,
+
+    PlayerResourceRandom,
+    BoostResourceMultiplier,
+    BoostMagnetClaw,
+    BoostFastRope,
+    Random,
+
+    PowerTornado,
+    PowerSpawnUncommonLoot,
+    PowerExplosion,
+    PowerAcquisitionRandom,
+    PowerLightning,
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public abstract class RewardLevelUnlock : RewardBase
+{
+	public abstract int UnlockLevel{ get; }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class RewardGeneratorBaseComponent : MonoBehaviour
+{
+	public abstract RewardGeneratorBase Generator{ get; }
+}

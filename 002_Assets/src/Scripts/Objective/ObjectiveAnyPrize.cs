@@ -1,0 +1,21 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class ObjectiveAnyPrize : ObjectiveAcquisitionLootBase
+{
+  public ObjectiveAnyPrize(string objective_generator_id, PlayerResourceChangeData base_skip_cost, int required_acquisition)
+    : base(ObjectiveType.AnyPrize, objective_generator_id, base_skip_cost, required_acquisition)
+  {
+  }
+
+  public ObjectiveAnyPrize(string save_key)
+    : base(save_key)
+  {
+  }
+
+  public override bool is_target(LootBase loot_base)
+  {
+    return loot_base is LootPrize;
+  }
+}

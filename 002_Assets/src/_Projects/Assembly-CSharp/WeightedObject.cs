@@ -1,0 +1,9 @@
+public class WeightedObject:IWeightedObject
+{
+	public WeightedObject(int weight)
+	{
+		Weight=weight;
+	}
+
+	public int Weight{get;set;}
+}
