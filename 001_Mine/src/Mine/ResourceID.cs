@@ -13,6 +13,8 @@ public class ResourceID
 
 	#region Interface
 
+	public static ResourceID None { get { return new ResourceID(); } }
+
 	public ResourceID()
 	{
 	}

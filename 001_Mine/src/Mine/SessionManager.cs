@@ -210,15 +210,18 @@ public class SessionManager : MonoBehaviour
 		s_start_new_session_on_next_resume = new_session_on_resume;
 	}
 
-	public static int get_num_sessions_played()
+	public static int num_sessions_played
 	{
-		// if num sessions not yet initialized
-		if (SessionManager.Instance.m_num_sessions <= 0)
+		get
 		{
-			SessionManager.increment_session_played();
-		}
+			// if num sessions not yet initialized
+			if (SessionManager.Instance.m_num_sessions <= 0)
+			{
+				SessionManager.increment_session_played();
+			}
 
-		return SessionManager.Instance.m_num_sessions;
+			return SessionManager.Instance.m_num_sessions;
+		}
 	}
 
 	private static void increment_session_played()

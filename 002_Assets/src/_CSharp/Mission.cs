@@ -3,6 +3,7 @@ using UnityEngine;
 
 public class Mission
 {
+    public enum Index { Mission00 }
     #region Properties
     public ObjectiveBase Objective { get; protected set; }
     public RewardBase Reward { get; protected set; }

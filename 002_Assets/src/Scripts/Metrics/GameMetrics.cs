@@ -1334,7 +1334,7 @@ public class GameMetrics : MonoBehaviourSingleton<GameMetrics>
 		Metrics.initialize( id, Main.IsFirstSession, is_new_game_install );
 
 		Metrics.set_random_sampling_threshold( "LeanplumMetricsAdapter", ABVariables.RANDOM_SAMPLING_THRESHOLD_LEANPLUM.Value );
-		Metrics.set_random_sampling_threshold( "GCMetricsAdapter", ABVariables.RANDOM_SAMPLING_THRESHOLD_GCMETRICS.Value );
+		Metrics.set_random_sampling_threshold( "GCMetricsAdapter", ABVariables.RANDOM_SAMPLING_THRESHOLD_DALROMEX.Value );
 
 		s_metrics_initialized = true;
 

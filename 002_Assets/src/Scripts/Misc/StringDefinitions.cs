@@ -352,7 +352,7 @@ public static class StringDefinitions
 		return "[12ff00]+ " + quantity.ToString("N0") + " Bonus " + build_plurality(resource_type, quantity);
 	}
 
-	public static string build_plurality(PlayerResourceType resource_type, int quantity)
+	public static string build_plurality(PlayerResourceType resource_type, int quantity = 0)
 	{
 		bool plural = Mathf.Abs(quantity) != 1;
 	

@@ -56,6 +56,11 @@ public class PopupManager : MonoBehaviourSingleton<PopupManager>
 		return is_active<PopupBase>();
 	}
 
+	public PopupBase get_top_popup()
+	{
+		return m_popup_stack.Count > 0 ? m_popup_stack[m_popup_stack.Count - 1] : null;
+	}
+
 	public bool toggle_input_top_popup(MonoBehaviour requester, bool enable)
 	{
 		if (m_popup_stack.Count > 0)
@@ -79,7 +84,7 @@ public class PopupManager : MonoBehaviourSingleton<PopupManager>
 	///////////
 	// LOGIC //
 	///////////
-	public void web_redirect(UIBase requester, WebRedirectDestination destination, WebRedirectSource source)
+	public void web_redirect(UIBase requester, WebRedirectDestination destination, WebRedirectSource source, Dictionary<string, string> parameters = null)
 	{
 		m_web_redirect_requester = requester;
 		GameHelperPC2.LastWebRedirectDestination = destination;

@@ -3,7 +3,10 @@ using UnityEngine;
 public enum NotificationType
 {
     CollectCurrencyLimited,
-    CollectLoginReward
+    CollectLoginReward,
+    PlayerLapsingPrimary,
+    PlayerLapsingSecondary,
+    Sale
 }
 
 public abstract class GameNotificationBase : MonoBehaviour

@@ -138,7 +138,7 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
                 MonoBehaviourSingleton<ScreenManager>.Instance.navigate_backwards();
             }
         }
-        else if (!HUDTop.InputDisabled && MonoBehaviourSingleton<Rope>.Instance.State == Rope.States.Still && ClawManager.Current.State == ClawManager.States.Still)
+        else if (!HUDTop.InputDisabled && MonoBehaviourSingleton<Rope>.Instance.State == RopeState.Idle && ClawManager.Current.State == ClawState.Idle)
         {
             MonoBehaviourSingleton<ScreenManager>.Instance.get<ScreenMachines>().show();
         }

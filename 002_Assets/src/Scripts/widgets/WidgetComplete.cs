@@ -19,7 +19,7 @@ public class WidgetComplete : MonoBehaviour
 
 	#region Functions.
 
-	public void play(bool instant)
+	public void play(bool instant = false)
 	{
 		NGUITools.SetActive(gameObject, true);
 

@@ -26,6 +26,7 @@ public class ScreenShop : ScreenScrollView
 
 	ShopDisplay m_current_display = ShopDisplay.Main;
 	ShopDisplay m_point_of_entry  = ShopDisplay.Main;
+	public ShopDisplay CurrentDisplay { get { return m_current_display; } }
 	WidgetProductBoost[] m_widgets_standard_boost;
 	WidgetProductCurrencyLimited[] m_widgets_standard_currency_limited;
 	WidgetProductIAP[] m_widgets_iap_currency_limited;

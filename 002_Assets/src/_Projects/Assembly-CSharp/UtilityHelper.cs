@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 public static class UtilityHelper
 {
-	public static T get_random_object<T>(IList<T> objects) where T : IUtilityObject
+	public static T get_random_object<T>(this IList<T> objects) where T : IUtilityObject
 	{
 		if(objects==null)
 		{

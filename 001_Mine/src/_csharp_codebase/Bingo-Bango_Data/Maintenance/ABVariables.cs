@@ -433,6 +433,31 @@ public class ABVariables
     public static readonly ABVariableInt CAPSULE_MYSTERY_DECLINE_STEP_NEW = new ABVariableInt("DailyMysteryBox.DeclineStepNew", 30, 0);
 
     /// <summary>
+    /// Grabs between Mystery Rewards before any declined video (the cycle's base).
+    /// </summary>
+    public static readonly ABVariableInt CAPSULE_MYSTERY_REWARD_GRABS_DEFAULT = new ABVariableInt("DailyMysteryBox.GrabsDefault", 50, 0);
+
+    /// <summary>
+    /// Grabs added between Mystery Rewards for each declined video.
+    /// </summary>
+    public static readonly ABVariableInt CAPSULE_MYSTERY_REWARD_GRABS_DECLINE_STEP = new ABVariableInt("DailyMysteryBox.GrabsDeclineStep", 50, 0);
+
+    /// <summary>
+    /// The fewest grabs between Mystery Rewards.
+    /// </summary>
+    public static readonly ABVariableInt CAPSULE_MYSTERY_REWARD_GRABS_MIN = new ABVariableInt("DailyMysteryBox.GrabsMin", 5, 0);
+
+    /// <summary>
+    /// The most grabs between Mystery Rewards.
+    /// </summary>
+    public static readonly ABVariableInt CAPSULE_MYSTERY_REWARD_GRABS_MAX = new ABVariableInt("DailyMysteryBox.GrabsMax", 100, 0);
+
+    /// <summary>
+    /// Random variance (fraction, plus or minus) of the grabs between Mystery Rewards.
+    /// </summary>
+    public static readonly ABVariableFloat CAPSULE_MYSTERY_REWARD_GRAB_VARIANCE = new ABVariableFloat("DailyMysteryBox.GrabVariance", 0.2f);
+
+    /// <summary>
     /// Determines the name of the starting claw ability
     /// </summary>
     public static readonly ABVariableString STARTING_CLAW_ABILITY_NAME = new ABVariableString("StartingClaw.Ability", "Tornado");

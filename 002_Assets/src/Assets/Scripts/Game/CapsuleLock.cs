@@ -54,7 +54,7 @@ public class CapsuleLock
         {
             if (CapsuleType == CapsuleType.MysteryReward)
             {
-                return ABVariables.CAPSULE_MYSTERY_REWARD_UNLOCK_GRABS.Value;
+                return ABVariables.CAPSULE_MYSTERY_DECLINE_STEP_NEW.Value;
             }
             
             return m_unlock_grabs;

@@ -67,6 +67,11 @@ public class ScreenManager : MonoBehaviourSingleton<ScreenManager>
     /// Determines whether there is any screen active.
     /// </summary>
     /// <returns><c>true</c> if is there is any screen active; otherwise, <c>false</c>.</returns>
+    public ScreenBase get_top_screen()
+    {
+        return m_screen_stack.Count > 0 ? m_screen_stack[m_screen_stack.Count - 1] : null;
+    }
+
     public bool is_any_active()
     {
         foreach (ScreenBase current in m_screen_stack)

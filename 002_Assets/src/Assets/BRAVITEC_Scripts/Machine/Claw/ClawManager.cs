@@ -14,6 +14,12 @@ public class ClawManager : MonoBehaviourSingleton<ClawManager>
         private set { MonoBehaviourSingleton<ClawManager>.Instance.m_current_claw = value; }
     }
 
+    public bool HasGottenFirstClaw
+    {
+        get { return SaveSystem.get_bool("ClawManager::HasGottenFirstClaw", false); }
+        set { SaveSystem.set_bool("ClawManager::HasGottenFirstClaw", value); }
+    }
+
     public bool PendingSwap
     {
         get { return m_pending_data != null; }

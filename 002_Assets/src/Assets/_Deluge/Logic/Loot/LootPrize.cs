@@ -85,7 +85,7 @@ public class LootPrize : LootBase
         PrizeCount = SaveSystem.get_int(CountSaveKey);
     }
 
-    public bool sell_prize(int count)
+    public bool sell_prize(int count = 1)
     {
         if (PrizeCount < count)
         {

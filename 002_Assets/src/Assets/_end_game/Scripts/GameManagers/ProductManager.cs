@@ -53,12 +53,12 @@ public class ProductManager : MonoBehaviourSingleton<ProductManager>
 	
 	public ProductIAPCurrencyPremium[] ProductsIAPCurrencyPremium
 	{
-		get { return Array.FindAll(m_products_iap_currency_premium, x => x.ProductVariant < ProductIAPCurrencyPremium.Variant.Pack01); }
+		get { return Array.FindAll(m_products_iap_currency_premium, x => x.ProductVariant < ProductIAPCurrencyPremium.Variant.PackOne); }
 	}
 	
 	public ProductIAPCurrencyPremium[] ProductsIAPCurrencyPremiumPack
 	{
-		get { return Array.FindAll(m_products_iap_currency_premium, x => x.ProductVariant >= ProductIAPCurrencyPremium.Variant.Pack01); }
+		get { return Array.FindAll(m_products_iap_currency_premium, x => x.ProductVariant >= ProductIAPCurrencyPremium.Variant.PackOne); }
 	}
 
     public ProductIAPCurrencyPremium[] ProductsIAPCurrencyPremiumOnSale

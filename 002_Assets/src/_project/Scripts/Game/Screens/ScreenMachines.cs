@@ -128,7 +128,7 @@ public class ScreenMachines : ScreenScrollView
 		{
 			if(m_widget_reward == null)
 			{
-				m_widget_reward = m_widget_reward_attach.instantiate<WidgetRewardIcon>();
+				m_widget_reward = UIPrefabReferences.instantiate<WidgetRewardIcon>(m_widget_reward_attach);
 			}
 			m_widget_reward.popuplate(new WidgetRewardIcon.Options(){reward = LevelRewardManager.Instance.get_reward(m_next_reward_level)});
 			UIHelper.set_text(m_label_next_reward, string.Format("Unlocks at\nLevel {0}", m_next_reward_level));

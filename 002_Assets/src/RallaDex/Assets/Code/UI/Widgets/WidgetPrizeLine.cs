@@ -61,7 +61,7 @@ public class WidgetPrizeLine : MonoBehaviour
     public static event Action<WidgetPrizeLine> on_flyoff_prize_finished_event;
     public static event Action<WidgetPrizeLine> on_prize_line_choreography_finished_event;
 
-    virtual public void populate<T>(LootEventData loot_event_data, bool prize_line_completed) where T : FlyoffBase
+    virtual public void populate<T>(LootEventData loot_event_data, bool prize_line_completed = false) where T : FlyoffBase
     {
         LootPrize loot_prize = loot_event_data.loot as LootPrize;
 

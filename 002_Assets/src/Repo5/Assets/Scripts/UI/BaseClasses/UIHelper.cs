@@ -3,7 +3,7 @@ using System;
 
 public static class UIHelper
 {
-    public static UITweener play_tweens(UITweener[] tweens, bool forward, bool reset)
+    public static UITweener play_tweens(UITweener[] tweens, bool forward = true, bool reset = true)
     {
         if (tweens == null || tweens.Length == 0)
             return null;
@@ -28,7 +28,7 @@ public static class UIHelper
         return longest;
     }
 
-    public static float get_tween_duration(UITweener[] tweens)
+    public static float get_tween_duration(this UITweener[] tweens)
     {
         if (tweens == null || tweens.Length == 0)
         {
@@ -109,7 +109,7 @@ public static class UIHelper
     }
 
     /// <returns>time to wait until the particle systems are finished</returns>
-    public static float play_particles(ParticleSystem[] particle_systems)
+    public static float play_particles(this ParticleSystem[] particle_systems)
     {
         float max_length = 0f;
         foreach (var system in particle_systems)
@@ -127,7 +127,7 @@ public static class UIHelper
         return max_length;
     }
 
-    public static void stop_particles(ParticleSystem[] particle_systems, bool clear)
+    public static void stop_particles(ParticleSystem[] particle_systems, bool clear = true)
     {
         foreach (var system in particle_systems)
         {

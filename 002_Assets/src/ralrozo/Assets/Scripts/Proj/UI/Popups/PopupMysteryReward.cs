@@ -110,7 +110,7 @@ public class PopupMysteryReward : PopupBase
 
         if (m_widget_reward_icon == null)
         {
-            m_widget_reward_icon = m_widget_reward_attach.instantiate<WidgetRewardIcon>();
+            m_widget_reward_icon = UIPrefabReferences.instantiate<WidgetRewardIcon>(m_widget_reward_attach);
         }
 
         m_widget_reward_icon.popuplate(new WidgetRewardIcon.Options

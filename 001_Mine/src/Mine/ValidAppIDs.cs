@@ -1,0 +1,5 @@
+public enum ValidAppIDs
+{
+    InternalCrossPromotionID,
+    MarketplaceSKU,
+}

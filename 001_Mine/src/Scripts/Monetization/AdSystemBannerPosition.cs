@@ -1,0 +1,5 @@
+public enum AdSystemBannerPosition
+{
+    Top,
+    Bottom
+}

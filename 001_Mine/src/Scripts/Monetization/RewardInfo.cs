@@ -1,0 +1,24 @@
+/// <summary>
+/// A reward reported by an ad network, as AdSystemCore parses it.
+/// </summary>
+public struct RewardInfo
+{
+    public string m_provider_name;
+    public string m_placement_alias;
+    public string m_placement_id;
+    public bool m_is_offerwall;
+    public int m_reward_amount;
+    public string m_error_message;
+    public string m_additional_data;
+
+    public RewardInfo(string provider_name, string placement_alias, string placement_id, bool is_offerwall, int reward_amount, string error_message, string additional_data)
+    {
+        m_provider_name = provider_name;
+        m_placement_alias = placement_alias;
+        m_placement_id = placement_id;
+        m_is_offerwall = is_offerwall;
+        m_reward_amount = reward_amount;
+        m_error_message = error_message;
+        m_additional_data = additional_data;
+    }
+}

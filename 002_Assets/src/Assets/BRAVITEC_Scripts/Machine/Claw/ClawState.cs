@@ -1,0 +1,9 @@
+public enum ClawState
+{
+    Idle,
+    Opening,
+    Closing,
+    WaitingForRaise,
+    WaitingForReturn,
+    ObjectLostOnReturn,
+}

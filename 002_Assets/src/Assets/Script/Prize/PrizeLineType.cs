@@ -1,0 +1,5 @@
+public enum PrizeLineType
+{
+    Invalid,
+    LineA,
+}

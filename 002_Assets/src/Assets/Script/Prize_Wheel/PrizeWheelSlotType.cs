@@ -1,0 +1,21 @@
+public enum PrizeWheelSlotType
+{
+    Invalid,
+    _500,
+    CurrencyLimited00,
+    CurrencyLimited01,
+    CurrencyLimited02,
+    CurrencyLimitedMoney,
+    CurrencyPremium,
+    Claw,
+    PrizeOne,
+    PrizeTwo,
+    PrizeThree,
+    PrizeFour,
+    PrizeFive,
+    PrizeSix,
+    PrizeSeven,
+    PrizeEight,
+    PrizeNine,
+    PrizeTen,
+}

@@ -1,0 +1,16 @@
+public enum RopeState
+{
+    Idle,
+    Moving,
+    CenteringOnObject,
+    Lowering,
+    WaitingAtBottom,
+    Raising,
+    Wiggling,
+    WaitingAtTop,
+    ReturningToBin,
+    WaitingAtBin,
+    ResolvingMovement,
+    Exiting,
+    Entering,
+}

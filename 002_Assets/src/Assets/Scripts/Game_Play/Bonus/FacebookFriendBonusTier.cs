@@ -1,0 +1,8 @@
+public enum FacebookFriendBonusTier
+{
+    None = -1,
+    Zero,
+    One,
+    Two,
+    Three,
+}

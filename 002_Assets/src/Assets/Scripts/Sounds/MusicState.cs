@@ -1,0 +1,11 @@
+public enum MusicState
+{
+    Stopped,
+    Playing,
+    Paused,
+    FadingIn,
+    FadingOut,
+    Ducking,
+    Ducked,
+    Lifting,
+}

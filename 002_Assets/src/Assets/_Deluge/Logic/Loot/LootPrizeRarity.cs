@@ -1,0 +1,8 @@
+public enum LootPrizeRarity
+{
+    One = 1,
+    Two,
+    Three,
+    Four,
+    Five,
+}

@@ -1,0 +1,6 @@
+public interface ISortable
+{
+    int SortWeight { get; }
+    string DisplayName { get; }
+    string ObjectName { get; }
+}

@@ -1,0 +1,7 @@
+public enum FlyoffDepth
+{
+    World,
+    Screens,
+    Popups,
+    Interactable,
+}

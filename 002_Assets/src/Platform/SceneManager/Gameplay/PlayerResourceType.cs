@@ -1,0 +1,9 @@
+public enum PlayerResourceType
+{
+    Invalid,
+    CurrencyLimited,
+    CurrencyPrimary,
+    CurrencyPremium,
+    XP,
+    PrizeWheelSpin,
+}

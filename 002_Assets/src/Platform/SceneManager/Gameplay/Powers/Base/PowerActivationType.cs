@@ -1,0 +1,5 @@
+public enum PowerActivationType
+{
+    Shop,
+    ClawBonus,
+}

@@ -1,0 +1,9 @@
+public enum PowerType
+{
+    Invalid,
+    Tornado,
+    SpawnUncommonLoot,
+    ExplosiveGrabs,
+    AcquisitionRandom,
+    LightningStorm,
+}

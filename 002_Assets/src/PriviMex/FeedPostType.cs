@@ -1,0 +1,9 @@
+public enum FeedPostType
+{
+    LevelUp,
+    LoginReward,
+    ClawMax,
+    MachineComplete,
+    MachineUnlock,
+    Jackpot,
+}

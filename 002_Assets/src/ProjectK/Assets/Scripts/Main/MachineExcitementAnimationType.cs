@@ -1,0 +1,7 @@
+public enum MachineExcitementAnimationType
+{
+    ExcitementBuildUp,
+    CelebrationStarting,
+    Celebration,
+    CelebrationEnding,
+}

@@ -1,0 +1,4 @@
+public interface IMysteryRewardSource
+{
+    void apply_mystery_reward_source_type();
+}

@@ -1,0 +1,8 @@
+public enum RewardType
+{
+    Resource,
+    Loot,
+    AnyPrize,
+    ResourceBin,
+    LevelRewardResource,
+}

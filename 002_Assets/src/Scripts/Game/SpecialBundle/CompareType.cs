@@ -1,0 +1,8 @@
+public enum CompareType
+{
+    Equal,
+    LessThan,
+    LessThanEqual,
+    GreaterThan,
+    GreaterThanEqual,
+}

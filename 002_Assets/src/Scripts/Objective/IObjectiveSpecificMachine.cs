@@ -1,0 +1,4 @@
+public interface IObjectiveSpecificMachine
+{
+    MachineType MachineType { get; }
+}

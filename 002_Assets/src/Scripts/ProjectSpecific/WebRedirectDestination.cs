@@ -1,0 +1,6 @@
+public enum WebRedirectDestination
+{
+    Invalid,
+    Tapjoy,
+    VideoProvider,
+}

@@ -1,0 +1,7 @@
+public enum WebRedirectSource
+{
+    Invalid,
+    FreeCurrencyLimited,
+    FreeCurrencyPremium,
+    CapsuleMysteryReward,
+}

@@ -1,0 +1,9 @@
+public enum SpawnSource
+{
+    Normal,
+    ClawBonus,
+    PrizeLineProc,
+    MissionAction,
+    MissionAssistance,
+    Tutorial,
+}

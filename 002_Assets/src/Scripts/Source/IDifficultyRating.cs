@@ -1,0 +1,4 @@
+public interface IDifficultyRating
+{
+    float DifficultyRating { get; }
+}

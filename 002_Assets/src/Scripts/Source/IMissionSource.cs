@@ -1,0 +1,4 @@
+public interface IMissionSource
+{
+    void apply_mission_source_type();
+}

@@ -1,0 +1,10 @@
+public enum ShopDisplay
+{
+    Main,
+    Boosts,
+    CurrencyLimited,
+    CurrencyPremium,
+
+    All = Main,
+    Currency = CurrencyLimited,
+}

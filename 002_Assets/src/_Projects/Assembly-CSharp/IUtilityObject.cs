@@ -1,0 +1,4 @@
+public interface IUtilityObject
+{
+    float Utility { get; }
+}

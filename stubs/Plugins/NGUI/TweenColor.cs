@@ -1,0 +1,16 @@
+// Stand-in for NGUI's TweenColor: tweens the colour of the widget on its object.
+using UnityEngine;
+
+public class TweenColor : UITweener
+{
+    public Color from = Color.white;
+    public Color to = Color.white;
+
+    UIWidget mWidget;
+
+    protected override void OnUpdate(float factor, bool isFinished)
+    {
+        if (mWidget == null) mWidget = GetComponent<UIWidget>();
+        if (mWidget != null) mWidget.color = Color.Lerp(from, to, factor);
+    }
+}
