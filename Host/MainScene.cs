@@ -59,6 +59,7 @@ static class MainScene
         UIPrefabReferences references = add<UIPrefabReferences>(ui);
         foreach (FieldInfo field in typeof(UIPrefabReferences).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
         {
+            if (field.FieldType != typeof(ResourceID)) continue;
             // each prefab lies at UI/<the class the field maps to>, as UIPrefabReferences.validate expects
             string name = field.Name.Substring(2).Replace("_", "");
             Type type = name == "popupcrosspromo" ? typeof(PopupXPromo) : name == "widgetreward" ? typeof(WidgetRewardIcon)
