@@ -25,7 +25,9 @@ public static class IAPStore
         ServiceQueue.post(() =>
         {
             on_initiated(offer_name);
-            on_finished(s_paid.Remove(offer_name) ? null : "Purchase of " + offer_name + " was not paid");
+            bool paid = s_paid.Remove(offer_name);
+            UnityEngine.Debug.Log("IAPStore: purchase of " + offer_name + (paid ? " paid" : " not paid"));
+            on_finished(paid ? null : "Purchase of " + offer_name + " was not paid");
         });
     }
 

@@ -1,6 +1,6 @@
 // Stand-in for Unity's physics (Physics, Rigidbody, Collider, SphereCollider, CapsuleCollider, CharacterJoint,
 // ForceMode) without a simulation: bodies that are not kinematic move by their velocity each fixed step (no gravity,
-// no contacts), and trigger messages are sent when the bounds of enabled colliders start or stop overlapping.
+// no contacts), a joint holds its connected body at the joint's position, and trigger messages are sent when the bounds of enabled colliders start or stop overlapping.
 using System;
 using System.Collections.Generic;
 
@@ -36,6 +36,7 @@ namespace UnityEngine
 
         private static readonly List<Rigidbody> s_bodies = new List<Rigidbody>();
         private static readonly List<Collider> s_colliders = new List<Collider>();
+        private static readonly List<CharacterJoint> s_joints = new List<CharacterJoint>();
         private static Dictionary<long, Collider[]> s_overlaps = new Dictionary<long, Collider[]>();
 
         static Physics()
@@ -45,6 +46,7 @@ namespace UnityEngine
 
         internal static void add(Collider collider) { s_colliders.Add(collider); }
         internal static void add(Rigidbody body) { s_bodies.Add(body); }
+        internal static void add(CharacterJoint joint) { s_joints.Add(joint); }
 
         // Unity 4's OverlapSphere also tests the colliders' bounds only.
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
@@ -111,6 +113,15 @@ namespace UnityEngine
                 if (body != null && !body.gameObject.m_asset && body.gameObject.activeInHierarchy)
                 {
                     body.move(Time.fixedDeltaTime);
+                }
+            }
+            s_joints.RemoveAll(x => x == null);
+            foreach (CharacterJoint joint in s_joints)
+            {
+                Rigidbody body = joint.connectedBody;
+                if (body != null && !body.isKinematic && !joint.gameObject.m_asset && joint.gameObject.activeInHierarchy)
+                {
+                    body.position = joint.transform.position;
                 }
             }
             check_triggers();
@@ -309,6 +320,8 @@ namespace UnityEngine
     public class CharacterJoint : Component
     {
         private Rigidbody m_connected_body;
+
+        public CharacterJoint() { Physics.add(this); }
 
         public Rigidbody connectedBody { get { return m_connected_body; } set { m_connected_body = value; } }
     }

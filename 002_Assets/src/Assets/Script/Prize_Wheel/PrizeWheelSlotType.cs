@@ -1,13 +1,12 @@
 public enum PrizeWheelSlotType
 {
     Invalid,
-    _500,
     CurrencyLimited00,
     CurrencyLimited01,
     CurrencyLimited02,
-    CurrencyLimitedMoney,
     CurrencyPremium,
     Claw,
+    _500,
     PrizeOne,
     PrizeTwo,
     PrizeThree,
@@ -18,4 +17,5 @@ public enum PrizeWheelSlotType
     PrizeEight,
     PrizeNine,
     PrizeTen,
+    CurrencyLimitedMoney,
 }

@@ -57,7 +57,7 @@ public class TutorialScreenMachine00 : TutorialBase
             return;
         }
 
-        if (is_ui_busy() == true)
+        if (is_ui_busy(false) == true)
         {
             return;
         }

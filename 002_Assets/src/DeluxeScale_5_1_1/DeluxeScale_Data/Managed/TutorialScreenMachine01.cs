@@ -77,7 +77,7 @@ public class TutorialScreenMachine01 : TutorialBase
 			return;
 		}
 
-        if (is_ui_busy() == true)
+        if (is_ui_busy(false) == true)
         {
             return;
         }

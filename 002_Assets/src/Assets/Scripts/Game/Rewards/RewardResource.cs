@@ -5,7 +5,7 @@ public class RewardResource : RewardBase
     [SerializeField] private PlayerResourceChangeData m_reward_data;
 
     protected virtual PlayerResourceSource Source { get; private set; }
-    public virtual int Amount { get { return 9999; } }
+    public virtual int Amount { get { return m_reward_data.ChangeAmount; } }
 
     public PlayerResourceType ResourceType { get { return m_reward_data.ResourceType; } }
     
