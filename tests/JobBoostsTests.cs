@@ -1,47 +1,32 @@
 using System.Collections.Generic;
-using System.Text.RegularExpressions;
 using Xunit;
 
 // Boosts: at level 6 the boost offer toast comes up in the machine; its popup sells the boost for gems, the HUD's boost
 // widget counts its time down and the boost expires.
 public class JobBoostsTests
 {
-    static string[] labels(string output, string path)
-    {
-        MatchCollection found = Regex.Matches(output, Regex.Escape(path) + " \"([^\"]*)\"");
-        string[] values = new string[found.Count];
-        for (int i = 0; i < values.Length; i++)
-        {
-            values[i] = found[i].Groups[1].Value;
-        }
-        return values;
-    }
-
     [Fact]
     public void The_boost_offer_sells_a_boost_that_runs_its_time_and_expires()
     {
         string output = HostRun.Play("wait 5;click WidgetDebug on_debug_click;pick Resource...;pick Free Spins...;pick Subtract...;pick -1 Free Spins;"
             + "pick ...Go Back;pick ...Go Back;pick XP...;pick Add...;pick +1,000 XP;click WidgetDebug on_debug_click;click WidgetMachine on_play_click;"
             + "wait 8;click PopupLevelUp dismiss;wait 130;click ToastBoostOffer on_click;wait 2;dump;click PopupBoostOffer on_confirm_click;wait 3;dump;"
-            + "wait 60;dump", JobSaveLoadTests.returning_player());
+            + "wait 60;dump", SavedGame.player());
 
-        Assert.Equal(new[] { "Double Rewards" }, labels(output, "PopupBoostOffer/Title"));
-        Assert.Equal(new[] { "10" }, labels(output, "PopupBoostOffer/m_price"));
-        Assert.Equal(new[] { "15", "5", "5" }, labels(output, "HUDTop/Gems/Amount"));
-        Assert.Equal(new[] { "0:00", "0:57", "0:00" }, labels(output, "HUDBottom/BoostResourceMultiplier/m_timer"));
+        Assert.Equal(new[] { "Double Rewards" }, HostRun.labels(output, "PopupBoostOffer/Title"));
+        Assert.Equal(new[] { "10" }, HostRun.labels(output, "PopupBoostOffer/m_price"));
+        Assert.Equal(new[] { "15", "5", "5" }, HostRun.labels(output, "HUDTop/Gems/Amount"));
+        Assert.Equal(new[] { "0:00", "0:57", "0:00" }, HostRun.labels(output, "HUDBottom/BoostResourceMultiplier/m_timer"));
     }
 
     [Fact]
     public void Double_rewards_doubles_the_tickets_inside_a_resource_capsule()
     {
-        string output = HostRun.Play("wait 5;click WidgetDebug on_debug_click;pick Resource...;pick Free Spins...;pick Subtract...;pick -1 Free Spins;"
-            + "pick ...Go Back;pick ...Go Back;pick ...Go Back;click WidgetDebug on_debug_click;click WidgetMachine on_play_click;wait 8;"
-            + "click WidgetDebug on_debug_click;pick Boosts...;pick Double Rewards...;pick Activate;pick ...Go Back;pick ...Go Back;"
-            + "pick World...;pick Clear;pick Specific...;pick Resource Capsules...;pick ArcadeCapsuleTickets (5 to 10 Tickets);pick Spawn;"
-            + "pick ...Go Back;pick ...Go Back;pick ...Go Back;pick ...Go Back;pick Powers...;pick Lightning Storm;wait 3;dump", JobSaveLoadTests.returning_player());
+        string output = HostRun.Play(HostRun.IN_THE_MACHINE_WITH_THE_DEBUG_MENU + "pick Boosts...;pick Double Rewards...;pick Activate;pick ...Go Back;"
+            + "pick ...Go Back;" + HostRun.LIGHTNING_STORM_ON_A_TICKETS_CAPSULE + ";dump", SavedGame.player());
 
         // the capsule holds 5 to 10 tickets; the lightning storm acquires it while the boost is active
-        Assert.Matches("^(10|12|14|16|18|20)$", labels(output, "HUDTop/Tickets/Amount")[0]);
+        Assert.Matches("^(10|12|14|16|18|20)$", HostRun.labels(output, "HUDTop/Tickets/Amount")[0]);
     }
 
     [Fact]

@@ -10,23 +10,10 @@ using Xunit;
 // capsule acquired shows PopupMysteryReward with its reward, which the player declines.
 public class JobCapsulesTests
 {
-    static string[] labels(string output, string path)
-    {
-        MatchCollection found = Regex.Matches(output, Regex.Escape(path) + " \"([^\"]*)\"");
-        string[] values = new string[found.Count];
-        for (int i = 0; i < values.Length; i++)
-        {
-            values[i] = found[i].Groups[1].Value;
-        }
-        return values;
-    }
-
     [Fact]
     public void Capsules_unlock_by_grabs_and_open_into_their_rewards()
     {
-        string output = HostRun.Play("wait 5;click WidgetDebug on_debug_click;pick Resource...;pick Free Spins...;pick Subtract...;pick -1 Free Spins;"
-            + "pick ...Go Back;pick ...Go Back;pick ...Go Back;click WidgetDebug on_debug_click;click WidgetMachine on_play_click;wait 8;"
-            + "click WidgetDebug on_debug_click;pick World...;pick Clear;pick Spawn...;pick Resource Capsule;pick ...Go Back;"
+        string output = HostRun.Play(HostRun.IN_THE_MACHINE_WITH_THE_DEBUG_MENU + "pick World...;pick Clear;pick Spawn...;pick Resource Capsule;pick ...Go Back;"
             + "pick Specific...;pick Resource Capsules...;pick ArcadeCapsuleTickets (5 to 10 Tickets);dump;pick ...Go Back;pick ...Go Back;"
             + "pick ...Go Back;pick ...Go Back;pick Statistics...;pick Grabs: 0;pick +10 Grabs;pick ...Go Back;"
             + "click WidgetDebug on_down_click;pick ...Go Back;pick World...;pick Spawn...;pick Resource Capsule;pick ...Go Back;"
@@ -36,14 +23,14 @@ public class JobCapsulesTests
             + "pick World...;pick Clear;pick Specific...;pick Mystery Reward Capsule...;pick ArcadeCapsuleMystery (ArcadeCapsuleMystery);"
             + "pick Spawn;pick ...Go Back;pick ...Go Back;pick ...Go Back;pick ...Go Back;pick Powers...;pick Light Circle;"
             + "click WidgetDebug on_debug_click;wait 10;click HUDBottom on_prizes_click;wait 1;click HUDTop on_back_click;wait 3;dump;"
-            + "click PopupMysteryReward on_decline_click;wait 2;dump", JobSaveLoadTests.returning_player());
+            + "click PopupMysteryReward on_decline_click;wait 2;dump", SavedGame.player());
 
         string[] counts = Regex.Matches(output, "\"(5 to 10 Tickets: \\d+)\"").Cast<Match>().Select(x => x.Groups[1].Value).ToArray();
         Assert.Equal(new[] { "5 to 10 Tickets: 0", "5 to 10 Tickets: 1" }, counts);
-        string[] magnet = labels(output, "HUDBottom/BoostMagnetClaw/m_timer");
+        string[] magnet = HostRun.labels(output, "HUDBottom/BoostMagnetClaw/m_timer");
         Assert.Equal("0:00", magnet[0]);
         Assert.Equal("0:58", magnet[2]);
-        Assert.Equal(new[] { "5 Gems" }, labels(output, "PopupMysteryReward/Reward"));
+        Assert.Equal(new[] { "5 Gems" }, HostRun.labels(output, "PopupMysteryReward/Reward"));
         Assert.DoesNotContain("[PopupMysteryReward]", output.Substring(output.LastIndexOf("--- screen ---")));
     }
 

@@ -1,8 +1,4 @@
-using System;
-using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.Loader;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -14,96 +10,45 @@ public class JobClawPlayTests
     const string TO_THE_ARCADE = "wait 5;click WidgetCollect collect;wait 1;click WidgetMachine on_play_click;wait 8;";
     const string GUARANTEE = "click WidgetDebug on_debug_click;pick Claw...;pick Cheats...;pick Guarantee;click WidgetDebug on_debug_click;";
 
-    // A returning player past the first tutorials, the prize wheel's too.
-    static string player(int level = 1)
-    {
-        return JobSaveLoadTests.returning_player(level, 0f, "TutorialFreePrizeWheelSpin00", "TutorialScreenPrizeWheel00", "TutorialScreenPrizeWheel01");
-    }
-
-    sealed class EarlierRun : AssemblyLoadContext
-    {
-        public EarlierRun() : base(true) { }
-
-        protected override Assembly Load(AssemblyName name)
-        {
-            bool own = name.Name == "Assembly-CSharp" || name.Name == "UnityEngine" || name.Name == "Plugins";
-            return own ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
-        }
-    }
-
-    // A returning player who already holds these prizes ("ArcadeDonut=1,..."), saved as the game saves it.
-    static string holding(string prizes)
-    {
-        string dir = player();
-        string old = Environment.GetEnvironmentVariable("PC2_DATA_DIR");
-        Environment.SetEnvironmentVariable("PC2_DATA_DIR", dir);
-        try
-        {
-            Type save = new EarlierRun().LoadFromAssemblyName(new AssemblyName("Assembly-CSharp")).GetType("SaveSystem");
-            foreach (string prize in prizes.Split(','))
-            {
-                string[] pair = prize.Split('=');
-                save.GetMethod("set_int").Invoke(null, new object[] { "Prize::" + pair[0] + "::Count", int.Parse(pair[1]) });
-            }
-            save.GetMethod("save_game_state").Invoke(null, new object[] { "PrizeClaw2Save" });
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("PC2_DATA_DIR", old);
-        }
-        return dir;
-    }
-
-    static string[] dumps(string output)
-    {
-        return Regex.Matches(output, "--- screen ---.*?--- end ---", RegexOptions.Singleline).Cast<Match>().Select(x => x.Value).ToArray();
-    }
-
-    static string label(string dump, string path)
-    {
-        Match found = Regex.Match(dump, Regex.Escape(path) + " \"([^\"]*)\"");
-        return found.Success ? found.Groups[1].Value : null;
-    }
-
     [Fact]
     public void The_first_grab_carries_the_prize_under_the_claw_to_the_bin_and_flies_its_rewards_home()
     {
         // the grab tutorial centres the claw on the closest prize (the cupcake) and its tap guarantees the grab
-        string[] d = dumps(HostRun.Play(TO_THE_ARCADE + "dump;click TutorialHUDBottomGrab00 dismiss;wait 7;dump;wait 6;dump"));
+        string[] d = HostRun.dumps(HostRun.Play(TO_THE_ARCADE + "dump;click TutorialHUDBottomGrab00 dismiss;wait 7;dump;wait 6;dump"));
 
         Assert.Contains("[TutorialHUDBottomGrab00]", d[0]);
-        Assert.Equal("5 XP", label(d[1], "FlyoffTextUp(Clone)/m_label"));
+        Assert.Equal("5 XP", HostRun.label(d[1], "FlyoffTextUp(Clone)/m_label"));
         Assert.Contains("Flyoffs/World/FlyoffPrizeLineXP", d[1]);
-        Assert.Equal("45", label(d[2], "HUDTop/Coins/Amount"));
+        Assert.Equal("45", HostRun.label(d[2], "HUDTop/Coins/Amount"));
         // 10 XP of the claw's first bonus and 5 XP of the cupcake in the bin
-        Assert.Equal("15", label(d[2], "HUDTop/Level/Amount"));
+        Assert.Equal("15", HostRun.label(d[2], "HUDTop/Level/Amount"));
         // the cupcake's slot is ticked (its count gives way to the tick), the donut's still counts
-        Assert.Equal("Cupcake", label(d[2], "ToastPrizeLine/m_widget_prize_line/Prize0/Name"));
-        Assert.Null(label(d[2], "ToastPrizeLine/m_widget_prize_line/Prize0/Count"));
-        Assert.Equal("0/1", label(d[2], "ToastPrizeLine/m_widget_prize_line/Prize1/Count"));
+        Assert.Equal("Cupcake", HostRun.label(d[2], "ToastPrizeLine/m_widget_prize_line/Prize0/Name"));
+        Assert.Null(HostRun.label(d[2], "ToastPrizeLine/m_widget_prize_line/Prize0/Count"));
+        Assert.Equal("0/1", HostRun.label(d[2], "ToastPrizeLine/m_widget_prize_line/Prize1/Count"));
     }
 
     [Fact]
     public void The_joystick_steers_the_claw_to_the_prize_it_then_grabs()
     {
         // from the middle (over the cupcake) towards the donut at (2, 2)
-        string[] d = dumps(HostRun.Play(TO_THE_ARCADE + GUARANTEE + "touch 640 360 Began;touch 740 460 Moved;wait 1.2;touch 740 460 Ended;"
-            + "click HUDBottom on_grab_click;wait 12;dump", player()));
+        string[] d = HostRun.dumps(HostRun.Play(TO_THE_ARCADE + GUARANTEE + "touch 640 360 Began;touch 740 460 Moved;wait 1.2;touch 740 460 Ended;"
+            + "click HUDBottom on_grab_click;wait 12;dump", SavedGame.player_past_the_wheel()));
 
-        Assert.Equal("0/1", label(d[0], "ToastPrizeLine/m_widget_prize_line/Prize0/Count"));
-        Assert.Null(label(d[0], "ToastPrizeLine/m_widget_prize_line/Prize1/Count"));
-        Assert.Equal("Donut", label(d[0], "ToastPrizeLine/m_widget_prize_line/Prize1/Name"));
+        Assert.Equal("0/1", HostRun.label(d[0], "ToastPrizeLine/m_widget_prize_line/Prize0/Count"));
+        Assert.Null(HostRun.label(d[0], "ToastPrizeLine/m_widget_prize_line/Prize1/Count"));
+        Assert.Equal("Donut", HostRun.label(d[0], "ToastPrizeLine/m_widget_prize_line/Prize1/Name"));
     }
 
     [Fact]
     public void A_grab_without_the_coins_for_it_does_not_start()
     {
         // no coin bonus collected: the grab neither charges nor lowers the claw (a grab would give the claw's first bonus, 10 XP)
-        string[] d = dumps(HostRun.Play("wait 5;click WidgetMachine on_play_click;wait 8;click HUDBottom on_grab_click;wait 1;dump;wait 8;dump", player()));
+        string[] d = HostRun.dumps(HostRun.Play("wait 5;click WidgetMachine on_play_click;wait 8;click HUDBottom on_grab_click;wait 1;dump;wait 8;dump", SavedGame.player_past_the_wheel()));
 
         Assert.DoesNotContain("FlyoffTextUp(Clone)", d[0]);
-        Assert.Equal("0", label(d[1], "HUDTop/Coins/Amount"));
-        Assert.Equal("0", label(d[1], "HUDTop/Level/Amount"));
+        Assert.Equal("0", HostRun.label(d[1], "HUDTop/Coins/Amount"));
+        Assert.Equal("0", HostRun.label(d[1], "HUDTop/Level/Amount"));
     }
 
     [Fact]
@@ -129,6 +74,14 @@ public class JobClawPlayTests
         Assert.False(grip.IsColliding);
     }
 
+    // A player past the prize wheel's tutorials who already holds these prizes ("ArcadeDonut", 1, ...).
+    static string holding(params object[] prizes_and_counts)
+    {
+        string dir = SavedGame.player_past_the_wheel();
+        SavedGame.edit(dir, prizes_and_counts.Select((x, i) => i % 2 == 0 ? "Prize::" + x + "::Count" : x).ToArray());
+        return dir;
+    }
+
     static WorldObject world_object(string name, int layer)
     {
         GameObject go = new GameObject(name, typeof(SphereCollider), typeof(Rigidbody), typeof(MeshRenderer));
@@ -139,17 +92,17 @@ public class JobClawPlayTests
     [Fact]
     public void A_machine_unlocks_at_its_level_and_the_player_changes_machines_from_the_machine_screen()
     {
-        string locked = dumps(HostRun.Play("wait 5;dump", player(17)))[0];
-        Assert.Equal("Play", label(locked, "Grid/Machine0/Play/Label"));
-        Assert.Null(label(locked, "Grid/Machine1/Play/Label"));
+        string locked = HostRun.dumps(HostRun.Play("wait 5;dump", SavedGame.player_past_the_wheel(17)))[0];
+        Assert.Equal("Play", HostRun.label(locked, "Grid/Machine0/Play/Label"));
+        Assert.Null(HostRun.label(locked, "Grid/Machine1/Play/Label"));
 
         // at level 18 the Boardwalk opens; back from the Arcade to the machines, then into the Boardwalk, whose grab costs 7
         string output = HostRun.Play(TO_THE_ARCADE + "key Escape;wait 2;dump;click WidgetMachine on_play_click 1;wait 10;click HUDBottom on_grab_click;"
-            + "wait 1;dump", player(18));
-        string[] d = dumps(output);
-        Assert.Equal("Play", label(d[0], "Grid/Machine1/Play/Label"));
+            + "wait 1;dump", SavedGame.player_past_the_wheel(18));
+        string[] d = HostRun.dumps(output);
+        Assert.Equal("Play", HostRun.label(d[0], "Grid/Machine1/Play/Label"));
         Assert.Equal(2, Regex.Matches(output, "--- Machine Setup End ---").Count);
-        Assert.Equal("43", label(d[1], "HUDTop/Coins/Amount"));
+        Assert.Equal("43", HostRun.label(d[1], "HUDTop/Coins/Amount"));
     }
 
     [Fact]
@@ -157,12 +110,12 @@ public class JobClawPlayTests
     {
         // holding 3 donuts, 3 lollipops and 2 cupcakes, a third cupcake reaches levels 1 (one of each) and 2 (two of each)
         string output = HostRun.Play(TO_THE_ARCADE + GUARANTEE + "click HUDBottom on_grab_click;wait 14;dump;key Escape;wait 1;click ToastPrizeLine on_click;wait 2;dump",
-            holding("ArcadeCupcake=2,ArcadeDonut=3,ArcadeLollipop=3"));
-        string[] d = dumps(output);
+            holding("ArcadeCupcake", 2, "ArcadeDonut", 3, "ArcadeLollipop", 3));
+        string[] d = HostRun.dumps(output);
 
-        Assert.Equal("2", label(d[0], "ToastPrizeLine/m_widget_prize_line/m_level"));
-        Assert.Equal("0/3", label(d[0], "ToastPrizeLine/m_widget_prize_line/Prize0/Count"));
-        Assert.Equal("0/3", label(d[0], "ToastPrizeLine/m_widget_prize_line/Prize2/Count"));
-        Assert.Equal("2", label(d[1], "PrizeLine0/BonusLevel/Rank1/Label"));
+        Assert.Equal("2", HostRun.label(d[0], "ToastPrizeLine/m_widget_prize_line/m_level"));
+        Assert.Equal("0/3", HostRun.label(d[0], "ToastPrizeLine/m_widget_prize_line/Prize0/Count"));
+        Assert.Equal("0/3", HostRun.label(d[0], "ToastPrizeLine/m_widget_prize_line/Prize2/Count"));
+        Assert.Equal("2", HostRun.label(d[1], "PrizeLine0/BonusLevel/Rank1/Label"));
     }
 }

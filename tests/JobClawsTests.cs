@@ -5,9 +5,8 @@ using Xunit;
 // claw can be selected, equipped or sold for tickets; an attribute's info shows its level; a grab procs the claw's bonus.
 public class JobClawsTests
 {
-    const string PLAY = "wait 5;click PopupLoginReward dismiss;wait 2;click WidgetMachine on_play_click;wait 10";
-    const string OPEN = PLAY + ";click WidgetDebug on_debug_click;pick Claw...;pick Add New Claw;wait 1;click WidgetDebug on_debug_click;wait 1;" +
-        "click HUDBottom on_claws_click;wait 3";
+    const string OPEN = HostRun.INTO_THE_MACHINE_PAST_THE_LOGIN_REWARD + ";click WidgetDebug on_debug_click;pick Claw...;pick Add New Claw;wait 1;" +
+        "click WidgetDebug on_debug_click;wait 1;click HUDBottom on_claws_click;wait 3";
 
     [Fact]
     public void A_claw_is_upgraded_for_tickets_and_a_second_claw_is_sold_for_tickets()
@@ -15,22 +14,22 @@ public class JobClawsTests
         string output = HostRun.Play(OPEN + ";click WidgetDebug on_debug_click;pick ...Go Back;pick Resource...;pick Tickets...;pick Add...;pick +100 Tickets;" +
             "click WidgetDebug on_debug_click;click ScreenClaws on_upgrade_click;wait 5;dump;click ScreenClaws on_right_press;wait 1;" +
             "click ScreenClaws on_right_release;wait 2;click ScreenClaws on_sell_click;wait 2;dump;click PopupClawSell on_confirm_click;wait 5;dump",
-            JobSave.played(5));
-        string[] dumps = Regex.Split(output, "--- screen ---");
+            SavedGame.player_past_every_tutorial(5));
+        string[] dumps = HostRun.dumps(output);
 
-        Assert.Contains("ScreenClaws/Name \"Basic Claw\"", dumps[1]);
-        Assert.Contains("ScreenClaws/Level \"Level 1 / 3\"", dumps[1]);
-        Assert.Contains("Tickets/Amount \"80\"", dumps[1]);
-        int price = int.Parse(Regex.Match(dumps[2], "Sell Grabber for (\\d+) Tickets\\?").Groups[1].Value);
+        Assert.Contains("ScreenClaws/Name \"Basic Claw\"", dumps[0]);
+        Assert.Contains("ScreenClaws/Level \"Level 1 / 3\"", dumps[0]);
+        Assert.Contains("Tickets/Amount \"80\"", dumps[0]);
+        int price = int.Parse(Regex.Match(dumps[1], "Sell Grabber for (\\d+) Tickets\\?").Groups[1].Value);
         Assert.True(price > 0);
-        Assert.Contains("ScreenClaws/Name \"Basic Claw\"", dumps[3]);
-        Assert.Contains("Tickets/Amount \"" + (80 + price) + "\"", dumps[3]);
+        Assert.Contains("ScreenClaws/Name \"Basic Claw\"", dumps[2]);
+        Assert.Contains("Tickets/Amount \"" + (80 + price) + "\"", dumps[2]);
     }
 
     [Fact]
     public void Without_tickets_an_upgrade_does_nothing_and_the_attribute_info_shows_its_level()
     {
-        string output = HostRun.Play(OPEN + ";click ScreenClaws on_upgrade_click;wait 3;click WidgetClawAttribute on_info_click;wait 1;dump", JobSave.played(5));
+        string output = HostRun.Play(OPEN + ";click ScreenClaws on_upgrade_click;wait 3;click WidgetClawAttribute on_info_click;wait 1;dump", SavedGame.player_past_every_tutorial(5));
 
         Assert.Contains("ScreenClaws/Level \"Level 0 / 3\"", output);
         Assert.Contains("PopupClawAttribute/Title \"Lucky Loot\"", output);
@@ -40,19 +39,19 @@ public class JobClawsTests
     [Fact]
     public void The_selected_claw_is_equipped_when_the_screen_closes_and_stays_so_in_the_save()
     {
-        string dir = JobSave.played(5);
+        string dir = SavedGame.player_past_every_tutorial(5);
         string output = HostRun.Play(OPEN + ";click ScreenClaws on_right_press;wait 1;click ScreenClaws on_right_release;wait 2;key Escape;wait 20;" +
             "click HUDBottom on_claws_click;wait 3;dump", dir);
 
         Assert.Contains("ScreenClaws/Name \"Grabber\"", output);
-        Assert.Contains("ScreenClaws/Name \"Grabber\"", HostRun.Play(PLAY + ";click HUDBottom on_claws_click;wait 3;dump", dir));
+        Assert.Contains("ScreenClaws/Name \"Grabber\"", HostRun.Play(HostRun.INTO_THE_MACHINE_PAST_THE_LOGIN_REWARD + ";click HUDBottom on_claws_click;wait 3;dump", dir));
     }
 
     [Fact]
     public void With_always_proc_a_grab_procs_the_claws_bonus()
     {
-        string output = HostRun.Play(PLAY + ";click WidgetDebug on_debug_click;pick Claw...;pick Cheats...;pick Always Proc;pick Guarantee;" +
-            "click WidgetDebug on_debug_click;click HUDBottom on_grab_click;wait 1;dump;wait 1;dump;wait 1;dump;wait 1;dump;wait 1;dump", JobSave.played(5));
+        string output = HostRun.Play(HostRun.INTO_THE_MACHINE_PAST_THE_LOGIN_REWARD + ";click WidgetDebug on_debug_click;pick Claw...;pick Cheats...;pick Always Proc;pick Guarantee;" +
+            "click WidgetDebug on_debug_click;click HUDBottom on_grab_click;wait 1;dump;wait 1;dump;wait 1;dump;wait 1;dump;wait 1;dump", SavedGame.player_past_every_tutorial(5));
 
         Assert.Matches("Flyoffs/World/FlyoffClaw(XP|CurrencyLimited)/", output);
     }

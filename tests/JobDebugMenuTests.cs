@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.IO;
 using System.Reflection;
-using System.Runtime.Loader;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -14,41 +12,19 @@ public class JobDebugMenuTests
 {
     const string OPEN = "wait 5;click WidgetDebug on_debug_click;";
 
-    // The program as the Host starts it, loaded anew (own statics) in this process, so a test can be the automation harness.
-    sealed class Run : AssemblyLoadContext
+    // The game run a while in this process (loaded anew by SavedGame), as the Host steps it.
+    static void wait(SavedGame run, float seconds)
     {
-        public Run() : base(true) { }
-
-        protected override Assembly Load(AssemblyName name)
+        MethodInfo step = run.type("UnityEngine", "UnityEngine.PlayerLoop").GetMethod("Step");
+        for (int i = 0; i < seconds * 30; i++)
         {
-            bool own = name.Name == "Assembly-CSharp" || name.Name == "UnityEngine" || name.Name == "Plugins" || name.Name == "Host";
-            return own ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
-        }
-
-        public Type type(string assembly, string name)
-        {
-            return LoadFromAssemblyName(new AssemblyName(assembly)).GetType(name);
-        }
-
-        public void wait(float seconds)
-        {
-            MethodInfo step = type("UnityEngine", "UnityEngine.PlayerLoop").GetMethod("Step");
-            for (int i = 0; i < seconds * 30; i++)
-            {
-                step.Invoke(null, new object[] { 1f / 30f });
-            }
-        }
-
-        public object find(string name)
-        {
-            return type("UnityEngine", "UnityEngine.Object").GetMethod("FindObjectOfType", new[] { typeof(Type) }).Invoke(null, new object[] { type("Assembly-CSharp", name) });
+            step.Invoke(null, new object[] { 1f / 30f });
         }
     }
 
-    static string last(string output, string path)
+    static object find(SavedGame run, string name)
     {
-        MatchCollection found = Regex.Matches(output, Regex.Escape(path) + " \"([^\"]*)\"");
-        return found.Count == 0 ? null : found[found.Count - 1].Groups[1].Value;
+        return run.type("UnityEngine", "UnityEngine.Object").GetMethod("FindObjectOfType", new[] { typeof(Type) }).Invoke(null, new object[] { run.type("Assembly-CSharp", name) });
     }
 
     [Fact]
@@ -61,11 +37,11 @@ public class JobDebugMenuTests
             "click WidgetDebug on_down_click;click WidgetDebug on_down_click;pick ...Go Back;pick ...Go Back;pick ...Go Back;pick PrizeLines...;pick Specific...;dump");
 
         Assert.Contains("WidgetDebug/PopupList/Drop-down List/System... \"System...\"", output);
-        Assert.Equal("100", last(output, "HUDTop/Tickets/Amount"));
+        Assert.Equal("100", HostRun.label(output, "HUDTop/Tickets/Amount"));
         Assert.Contains("Drop-down List/[92CD00]Guarantee", output);
-        Assert.Equal("Fps: 30.00\nAvg: 30.00\nLow: 30.00", last(output, "WidgetDebug/m_label_info"));
+        Assert.Equal("Fps: 30.00\nAvg: 30.00\nLow: 30.00", HostRun.label(output, "WidgetDebug/m_label_info"));
         Assert.Contains("ABTestManager: StartingGemAmount = 15", output);
-        Assert.Equal("18", last(output, "HUDTop/Level/Level"));
+        Assert.Equal("18", HostRun.label(output, "HUDTop/Level/Level"));
         Assert.Contains("Drop-down List/Boardwalk... \"Boardwalk...\"", output);
         Assert.DoesNotContain("at WidgetDebug.", output);
     }
@@ -73,14 +49,14 @@ public class JobDebugMenuTests
     [Fact]
     public void Delete_data_and_quit_ends_the_run_and_the_next_start_is_a_new_player()
     {
-        string dir = JobSaveLoadTests.returning_player();
+        string dir = SavedGame.player();
         string wiped = HostRun.Play(OPEN + "pick Resource...;pick Tickets...;pick Add...;pick +100 Tickets;pick ...Go Back;pick ...Go Back;" +
             "pick ...Go Back;pick System...;pick Delete Data & Quit;wait 1;dump", dir);
         Assert.DoesNotContain("--- screen ---", wiped);
 
         string next = HostRun.Play("wait 5;dump", dir);
         Assert.Contains("[TutorialScreenMachine01]", next);
-        Assert.Equal("0", last(next, "HUDTop/Tickets/Amount"));
+        Assert.Equal("0", HostRun.label(next, "HUDTop/Tickets/Amount"));
     }
 
     [Fact]
@@ -91,7 +67,7 @@ public class JobDebugMenuTests
             "click WidgetDebug on_debug_click;pick System...;pick Info...;pick Grab Attempts;pick ...Go Back;pick ...Go Back;" +
             "pick World...;pick Spawn...;pick Prize;pick Prize;pick Capsule;pick ...Go Back;pick ...Go Back;" +
             "pick Claw...;pick Automate...;pick Dismiss UI;pick Automate;wait 30;dump;" +
-            "click WidgetDebug on_debug_click;pick [92CD00]Automate;wait 1;dump;wait 30;dump", JobSaveLoadTests.returning_player());
+            "click WidgetDebug on_debug_click;pick [92CD00]Automate;wait 1;dump;wait 30;dump", SavedGame.player());
 
         string[] grabs = Regex.Matches(output, "Grab Attempts: (\\d+)").Cast<Match>().Select(x => x.Groups[1].Value).ToArray();
         Assert.True(int.Parse(grabs[grabs.Length - 3]) > 0, output);
@@ -131,14 +107,11 @@ public class JobDebugMenuTests
     [Fact]
     public void The_automation_data_request_menu_reports_the_top_screen_the_top_popup_and_the_resources()
     {
-        string old = Environment.GetEnvironmentVariable("PC2_DATA_DIR");
-        Environment.SetEnvironmentVariable("PC2_DATA_DIR", HostRun.NewDataDir());
-        try
+        SavedGame.run(HostRun.NewDataDir(), run =>
         {
-            Run run = new Run();
             run.type("Host", "MainScene").GetMethod("register").Invoke(null, null);
             run.type("UnityEngine", "UnityEngine.Application").GetMethod("LoadLevel", new[] { typeof(string) }).Invoke(null, new object[] { "LoadingScene" });
-            run.wait(5);
+            wait(run, 5);
             Type menu_type = run.type("Assembly-CSharp", "AutomationDataRequestMenuPC2");
             object harness = Activator.CreateInstance(run.type("UnityEngine", "UnityEngine.GameObject"), "Harness");
             object menu = harness.GetType().GetMethod("AddComponent", new[] { typeof(Type) }).Invoke(harness, new object[] { menu_type });
@@ -148,10 +121,10 @@ public class JobDebugMenuTests
             Assert.Equal("ScreenMachines", request("on_screens_menu")["CurrentScreen"]);
             Assert.Equal("", request("on_screens_menu")["CurrentPopup"]);
 
-            run.find("WidgetCollect").GetType().GetMethod("collect").Invoke(run.find("WidgetCollect"), null);
-            run.wait(3);
-            run.find("WidgetMachine").GetType().GetMethod("on_play_click").Invoke(run.find("WidgetMachine"), null);
-            run.wait(10);
+            find(run, "WidgetCollect").GetType().GetMethod("collect").Invoke(find(run, "WidgetCollect"), null);
+            wait(run, 3);
+            find(run, "WidgetMachine").GetType().GetMethod("on_play_click").Invoke(find(run, "WidgetMachine"), null);
+            wait(run, 10);
             Assert.Equal("ScreenMachineArcade", request("on_screens_menu")["CurrentScreen"]);
 
             Dictionary<string, object> resources = request("on_resources_menu");
@@ -160,16 +133,12 @@ public class JobDebugMenuTests
             Assert.Equal(1, ((Dictionary<string, object>)resources["XP"])["CurrentLevel"]);
             Assert.Equal(false, request("on_general_status_menu")["FacebookConnected"]);
 
-            object popups = run.find("PopupManager");
+            object popups = find(run, "PopupManager");
             object rate_us = popups.GetType().GetMethod("get").MakeGenericMethod(run.type("Assembly-CSharp", "PopupRateUs")).Invoke(popups, null);
             rate_us.GetType().GetMethod("show").Invoke(rate_us, null);
-            run.wait(1);
+            wait(run, 1);
             Assert.Equal("PopupRateUs", request("on_screens_menu")["CurrentPopup"]);
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("PC2_DATA_DIR", old);
-        }
+        });
     }
 
     [Fact]

@@ -4,13 +4,12 @@ using Xunit;
 // skipped for gems, pays its reward and is followed by the next mission.
 public class JobMissionsTests
 {
-    const string PLAY = "wait 5;click PopupLoginReward dismiss;wait 2;click WidgetMachine on_play_click;wait 10";
     const string ADD_CLAW = "click WidgetDebug on_debug_click;pick Claw...;pick Add New Claw;wait 2;click WidgetDebug on_debug_click";
 
     [Fact]
     public void Skipping_a_mission_costs_gems_pays_its_reward_and_starts_the_next()
     {
-        string output = HostRun.Play(PLAY + ";click ToastMission on_click;wait 3;dump;click WidgetMission on_skip_click;wait 10;dump", JobSave.played(5));
+        string output = HostRun.Play(HostRun.INTO_THE_MACHINE_PAST_THE_LOGIN_REWARD + ";click ToastMission on_click;wait 3;dump;click WidgetMission on_skip_click;wait 10;dump", SavedGame.player_past_every_tutorial(5));
         int skip = output.IndexOf("> click WidgetMission on_skip_click");
 
         Assert.Contains("PopupMissions/Mission0/Description \"Collect Any 6 Items\"", output.Substring(0, skip));
@@ -24,10 +23,10 @@ public class JobMissionsTests
     [Fact]
     public void A_mission_progresses_with_each_acquisition_keeps_its_progress_in_the_save_and_pays_when_complete()
     {
-        string dir = JobSave.played(5);
-        Assert.Contains("ToastMission0/Label \"2 / 6\"", HostRun.Play(PLAY + ";" + ADD_CLAW + ";" + ADD_CLAW + ";wait 3;dump", dir));
+        string dir = SavedGame.player_past_every_tutorial(5);
+        Assert.Contains("ToastMission0/Label \"2 / 6\"", HostRun.Play(HostRun.INTO_THE_MACHINE_PAST_THE_LOGIN_REWARD + ";" + ADD_CLAW + ";" + ADD_CLAW + ";wait 3;dump", dir));
 
-        string next = HostRun.Play(PLAY + ";dump;" + string.Join(";", new[] { ADD_CLAW, ADD_CLAW, ADD_CLAW, ADD_CLAW }) + ";wait 10;dump", dir);
+        string next = HostRun.Play(HostRun.INTO_THE_MACHINE_PAST_THE_LOGIN_REWARD + ";dump;" + string.Join(";", new[] { ADD_CLAW, ADD_CLAW, ADD_CLAW, ADD_CLAW }) + ";wait 10;dump", dir);
         int more = next.IndexOf("> click WidgetDebug");
         Assert.Contains("ToastMission0/Label \"2 / 6\"", next.Substring(0, more));
         Assert.Matches("Tickets/Amount \"(30|35)\"", next.Substring(more));
@@ -38,7 +37,7 @@ public class JobMissionsTests
     public void Reaching_the_slots_level_starts_its_first_mission()
     {
         string output = HostRun.Play("wait 5;click WidgetMachine on_play_click;wait 10;dump;click WidgetDebug on_debug_click;pick Resource...;pick XP...;" +
-            "pick Add...;pick +100 XP;click WidgetDebug on_debug_click;wait 5;dump", JobSave.played(1));
+            "pick Add...;pick +100 XP;click WidgetDebug on_debug_click;wait 5;dump", SavedGame.player_past_every_tutorial(1));
         int level_up = output.IndexOf("> click WidgetDebug");
 
         Assert.DoesNotContain("ToastMission0/Label", output.Substring(0, level_up));

@@ -1,29 +1,22 @@
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
 // The prize wheel: the free spin offered in the machine, spun on ScreenPrizeWheel; the winning slot's reward is granted.
 public class JobPrizeWheelTests
 {
-    static string label(string output, string path, int index)
-    {
-        MatchCollection found = Regex.Matches(output, Regex.Escape(path) + " \"([^\"]*)\"");
-        return found.Count > index ? found[index].Groups[1].Value : null;
-    }
-
     [Fact]
     public void The_free_spin_turns_the_wheel_to_the_forced_first_prize_which_the_popup_shows_and_adds_to_its_prize_line()
     {
         string output = HostRun.Play("wait 5;click WidgetMachine on_play_click;wait 8;click TutorialFreePrizeWheelSpin00 dismiss;wait 2;dump;"
             + "click TutorialScreenPrizeWheel00 dismiss;wait 10;dump;click PopupPrizeWheel on_okay_click;wait 5;dump;click PopupPrizeWheel dismiss;wait 5;dump",
-            JobSaveLoadTests.returning_player());
+            SavedGame.player());
 
         // the first spin's tutorial forces the prize slot (the Cupcake); the jackpot grows by its increment
-        Assert.Equal("You have 1 Free Spin!", label(output, "ScreenPrizeWheel/InfoLarge/m_label_free_spins", 0));
-        Assert.Equal("Cupcake", label(output, "PopupPrizeWheel/Message", 0));
-        Assert.Equal("Sweets", label(output, "PopupPrizeWheel/m_widget_prize_line/m_title", 0));
-        Assert.Equal("You have 0 Free Spins!", label(output, "ScreenPrizeWheel/InfoLarge/m_label_free_spins", 1));
-        Assert.Equal("255", label(output, "ScreenPrizeWheel/InfoLarge/m_label_currency_premium", 1));
+        Assert.Equal("You have 1 Free Spin!", HostRun.labels(output, "ScreenPrizeWheel/InfoLarge/m_label_free_spins")[0]);
+        Assert.Equal("Cupcake", HostRun.labels(output, "PopupPrizeWheel/Message")[0]);
+        Assert.Equal("Sweets", HostRun.labels(output, "PopupPrizeWheel/m_widget_prize_line/m_title")[0]);
+        Assert.Equal("You have 0 Free Spins!", HostRun.labels(output, "ScreenPrizeWheel/InfoLarge/m_label_free_spins")[1]);
+        Assert.Equal("255", HostRun.labels(output, "ScreenPrizeWheel/InfoLarge/m_label_currency_premium")[1]);
         Assert.DoesNotContain("[PopupPrizeWheel]", output.Substring(output.LastIndexOf("--- screen ---")));
     }
 

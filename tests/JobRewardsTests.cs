@@ -1,28 +1,21 @@
 using System.Collections.Generic;
 using System.Reflection;
-using System.Text.RegularExpressions;
 using Xunit;
 
 // Level-up rewards: the tester adds XP through the debug menu; entering the machine shows PopupLevelUp with the reward.
 public class JobRewardsTests
 {
-    static string label(string output, string path)
-    {
-        MatchCollection found = Regex.Matches(output, Regex.Escape(path) + " \"([^\"]*)\"");
-        return found.Count == 0 ? null : found[found.Count - 1].Groups[1].Value;
-    }
-
     [Fact]
     public void A_level_up_shows_the_new_level_and_pays_its_reward()
     {
         string output = HostRun.Play("wait 5;click WidgetDebug on_debug_click;pick Resource...;pick XP...;pick Add...;pick +1,000 XP;"
             + "click WidgetDebug on_debug_click;click WidgetMachine on_play_click;wait 8;dump;click PopupLevelUp on_display_level_click;wait 3;"
-            + "click PopupLevelUp dismiss;wait 3;dump", JobSaveLoadTests.returning_player());
+            + "click PopupLevelUp dismiss;wait 3;dump", SavedGame.player());
 
         // 1,000 XP is level 7; levels 2 to 5 unlock the mission slots and the boost capsule, level 6 pays coins, level 7 tickets
-        Assert.Equal("7", label(output, "PopupLevelUp/m_label_level"));
-        Assert.Equal("24 Tickets", label(output, "PopupLevelUp/m_label_reward_value"));
-        Assert.Equal("24", label(output, "HUDTop/Tickets/Amount"));
+        Assert.Equal("7", HostRun.label(output, "PopupLevelUp/m_label_level"));
+        Assert.Equal("24 Tickets", HostRun.label(output, "PopupLevelUp/m_label_reward_value"));
+        Assert.Equal("24", HostRun.label(output, "HUDTop/Tickets/Amount"));
         Assert.DoesNotContain("[PopupLevelUp]", output.Substring(output.LastIndexOf("--- screen ---")));
     }
 

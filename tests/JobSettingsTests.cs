@@ -7,7 +7,7 @@ public class JobSettingsTests
     [Fact]
     public void Settings_switched_off_stay_off_in_the_next_run()
     {
-        string dir = JobAdsTests.saved_player();
+        string dir = SavedGame.player();
         string first = HostRun.Play("wait 8;click HUDTop on_settings_click;wait 1;dump;click PopupSettings on_music_click;click PopupSettings on_sfx_click;" +
             "click PopupSettings on_notifications_click;wait 1", dir);
         string second = HostRun.Play("wait 8", dir);
@@ -16,8 +16,8 @@ public class JobSettingsTests
         Assert.Contains("Local notifications disabled", first);
         Assert.Contains("Local notifications disabled", second);
         Assert.DoesNotContain("Local notifications enabled", second);
-        Assert.True(JobAdsTests.saved_bool(dir, "SoundManager::MuteMusic"));
-        Assert.True(JobAdsTests.saved_bool(dir, "SoundManager::MuteSFX"));
+        Assert.True(SavedGame.get_bool(dir, "SoundManager::MuteMusic"));
+        Assert.True(SavedGame.get_bool(dir, "SoundManager::MuteSFX"));
     }
 
     // Music fades in, ducks under a screen and lifts again, and stops; muted music and effects play silently.

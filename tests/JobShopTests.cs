@@ -10,50 +10,50 @@ public class JobShopTests
         string output = HostRun.Play("wait 8;click HUDTop on_add_currency_premium_click;wait 1;dump;click WidgetProductIAP on_purchase_click;wait 3;dump;" +
             "click ScreenShop on_boosts_click;wait 1;dump;click WidgetProductBoost on_purchase_click;wait 1;click PopupConfirmation on_confirm_click;wait 3;dump;" +
             "click ScreenShop on_currency_limited_click;wait 1;dump");
-        string[] dumps = output.Split(new[] { "--- screen ---" }, System.StringSplitOptions.None);
+        string[] dumps = HostRun.dumps(output);
 
-        Assert.Contains("ScreenShop/ScrollView/Gems/Gems0/Title \"Pile of Gems\"", dumps[1]);
-        Assert.Contains("Gems0/m_label_price \"$0.99\"", dumps[1]);
-        Assert.Contains("Gems0/m_label_amount \"50 Gems\"", dumps[1]);
-        Assert.DoesNotContain("Gems0/Sale", dumps[1]);
+        Assert.Contains("ScreenShop/ScrollView/Gems/Gems0/Title \"Pile of Gems\"", dumps[0]);
+        Assert.Contains("Gems0/m_label_price \"$0.99\"", dumps[0]);
+        Assert.Contains("Gems0/m_label_amount \"50 Gems\"", dumps[0]);
+        Assert.DoesNotContain("Gems0/Sale", dumps[0]);
         Assert.Contains("IAPStore: purchase of CurrencyPremiumVariantOne not paid", output);
-        Assert.Equal("15", JobAdsTests.label(dumps[2], "HUDTop/Gems/Amount"));
-        Assert.Contains("Boosts0/Title \"Double Rewards\"", dumps[3]);
-        Assert.Contains("Boosts0/m_label_price \"10\"", dumps[3]);
-        Assert.Equal("5", JobAdsTests.label(dumps[4], "HUDTop/Gems/Amount"));
-        Assert.Contains("Coins0/Title \"Chest of Coins\"", dumps[5]);
-        Assert.Contains("Coins0/m_label_price \"$1.99\"", dumps[5]);
-        Assert.Contains("Coins0/m_label_amount \"500 Coins\"", dumps[5]);
+        Assert.Equal("15", HostRun.label(dumps[1], "HUDTop/Gems/Amount"));
+        Assert.Contains("Boosts0/Title \"Double Rewards\"", dumps[2]);
+        Assert.Contains("Boosts0/m_label_price \"10\"", dumps[2]);
+        Assert.Equal("5", HostRun.label(dumps[3], "HUDTop/Gems/Amount"));
+        Assert.Contains("Coins0/Title \"Chest of Coins\"", dumps[4]);
+        Assert.Contains("Coins0/m_label_price \"$1.99\"", dumps[4]);
+        Assert.Contains("Coins0/m_label_amount \"500 Coins\"", dumps[4]);
     }
 
     [Fact]
     public void A_running_gem_sale_shows_its_popup_and_more_gems_for_the_price_in_the_shop()
     {
         string output = HostRun.Play("wait 10;dump;click PopupSaleCurrencyPremium dismiss;wait 2;click HUDTop on_add_currency_premium_click;wait 1;dump",
-            JobAdsTests.saved_player("SaleCurrencyPremium::TimeRemainingSeconds", 600f));
-        string[] dumps = output.Split(new[] { "--- screen ---" }, System.StringSplitOptions.None);
+            SavedGame.player("SaleCurrencyPremium::TimeRemainingSeconds", 600f));
+        string[] dumps = HostRun.dumps(output);
 
-        Assert.Equal("9:52", JobAdsTests.label(dumps[1], "PopupSaleCurrencyPremium/m_label_timer"));
-        Assert.Contains("Gems0/m_label_amount \"75 Gems\"", dumps[2]);
-        Assert.Contains("Gems0/m_label_price \"$0.99\"", dumps[2]);
-        Assert.Contains("Gems0/Sale \"50%", dumps[2]);
+        Assert.Equal("9:52", HostRun.label(dumps[0], "PopupSaleCurrencyPremium/m_label_timer"));
+        Assert.Contains("Gems0/m_label_amount \"75 Gems\"", dumps[1]);
+        Assert.Contains("Gems0/m_label_price \"$0.99\"", dumps[1]);
+        Assert.Contains("Gems0/Sale \"50%", dumps[1]);
     }
 
     [Fact]
     public void Past_the_boost_unlock_the_starter_pack_is_offered_with_its_gifts_and_its_unpaid_purchase_grants_nothing()
     {
         string output = HostRun.Play("wait 10;dump;click WidgetProductIAP on_purchase_click;wait 3;dump",
-            JobAdsTests.saved_player("Player::Level", 5, "Player::LevelProgress", 0f));
-        string[] dumps = output.Split(new[] { "--- screen ---" }, System.StringSplitOptions.None);
+            SavedGame.player("Player::Level", 5, "Player::LevelProgress", 0f));
+        string[] dumps = HostRun.dumps(output);
 
-        Assert.Contains("PopupStarterPack/m_widget_iap/m_label_title \"Starter Pack\"", dumps[1]);
-        Assert.Contains("PopupStarterPack/m_widget_iap/m_label_price \"$4.99\"", dumps[1]);
-        Assert.Contains("PopupStarterPack/m_label_boosts \"1 Boosts\"", dumps[1]);
-        Assert.Contains("PopupStarterPack/m_label_currency_limited \"500 Coins\"", dumps[1]);
-        Assert.Equal("7:59:52", JobAdsTests.label(dumps[1], "PopupStarterPack/m_label_timer"));
+        Assert.Contains("PopupStarterPack/m_widget_iap/m_label_title \"Starter Pack\"", dumps[0]);
+        Assert.Contains("PopupStarterPack/m_widget_iap/m_label_price \"$4.99\"", dumps[0]);
+        Assert.Contains("PopupStarterPack/m_label_boosts \"1 Boosts\"", dumps[0]);
+        Assert.Contains("PopupStarterPack/m_label_currency_limited \"500 Coins\"", dumps[0]);
+        Assert.Equal("7:59:52", HostRun.label(dumps[0], "PopupStarterPack/m_label_timer"));
         Assert.Contains("IAPStore: purchase of CurrencyPremiumPackOne not paid", output);
-        Assert.Equal(JobAdsTests.label(dumps[1], "HUDTop/Coins/Amount"), JobAdsTests.label(dumps[2], "HUDTop/Coins/Amount"));
-        Assert.Equal("15", JobAdsTests.label(dumps[2], "HUDTop/Gems/Amount"));
+        Assert.Equal(HostRun.label(dumps[0], "HUDTop/Coins/Amount"), HostRun.label(dumps[1], "HUDTop/Coins/Amount"));
+        Assert.Equal("15", HostRun.label(dumps[1], "HUDTop/Gems/Amount"));
     }
 
     // A paid pack delivers the gems of its offer and then the gifts on its product: coins and an active boost.

@@ -8,15 +8,15 @@ public class JobSocialTests
     public void A_facebook_login_from_the_settings_fails_signed_out_and_offers_the_reward_again()
     {
         string output = HostRun.Play("wait 8;click HUDTop on_settings_click;wait 1;dump;click WidgetFacebook on_login_click;dump;wait 1;dump");
-        string[] dumps = output.Split(new[] { "--- screen ---" }, System.StringSplitOptions.None);
+        string[] dumps = HostRun.dumps(output);
 
-        Assert.Contains("PopupSettings/Facebook/LoginReward/Amount \"+10\"", dumps[1]);
-        Assert.Contains("PopupSettings/Facebook/Connecting", dumps[2]);
-        Assert.DoesNotContain("Facebook/LoginReward", dumps[2]);
-        Assert.Contains("PopupSettings/Facebook/LoginReward/Amount \"+10\"", dumps[3]);
-        Assert.DoesNotContain("Facebook/Connecting", dumps[3]);
-        Assert.DoesNotContain("Facebook/Logout", dumps[3]);
-        Assert.Equal("15", JobAdsTests.label(dumps[3], "HUDTop/Gems/Amount"));
+        Assert.Contains("PopupSettings/Facebook/LoginReward/Amount \"+10\"", dumps[0]);
+        Assert.Contains("PopupSettings/Facebook/Connecting", dumps[1]);
+        Assert.DoesNotContain("Facebook/LoginReward", dumps[1]);
+        Assert.Contains("PopupSettings/Facebook/LoginReward/Amount \"+10\"", dumps[2]);
+        Assert.DoesNotContain("Facebook/Connecting", dumps[2]);
+        Assert.DoesNotContain("Facebook/Logout", dumps[2]);
+        Assert.Equal("15", HostRun.label(dumps[2], "HUDTop/Gems/Amount"));
     }
 
     [Fact]

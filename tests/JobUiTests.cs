@@ -6,27 +6,14 @@ using Xunit;
 // Screens, popups, toasts and tutorials, played through the Host as a player would.
 public class JobUiTests
 {
-    static readonly string[] WHEEL_TUTORIALS = { "TutorialFreePrizeWheelSpin00", "TutorialScreenPrizeWheel00", "TutorialScreenPrizeWheel01" };
     const string TO_THE_MACHINE = "wait 5;click WidgetCollect collect;wait 2;click WidgetMachine on_play_click;wait 5;";
-
-    // What each `dump` printed, in order.
-    static string[] dumps(string output)
-    {
-        string[] parts = output.Split(new[] { "--- screen ---" }, StringSplitOptions.None);
-        string[] result = new string[parts.Length - 1];
-        for (int i = 1; i < parts.Length; i++)
-        {
-            result[i - 1] = parts[i].Substring(0, parts[i].IndexOf("--- end ---"));
-        }
-        return result;
-    }
 
     [Fact]
     public void Screens_open_from_the_hud_and_the_back_button_walks_back_to_the_quit_popup()
     {
-        string[] d = dumps(HostRun.Play(TO_THE_MACHINE + "click HUDBottom on_prizes_click;wait 1;dump;key Escape;wait 1;dump;" +
+        string[] d = HostRun.dumps(HostRun.Play(TO_THE_MACHINE + "click HUDBottom on_prizes_click;wait 1;dump;key Escape;wait 1;dump;" +
             "click HUDBottom on_prize_wheel_click;wait 1;dump;key Escape;wait 1;click HUDBottom on_shop_click;wait 1;dump;key Escape;wait 1;" +
-            "key Escape;wait 1;dump;key Escape;wait 1;dump;key Escape;wait 1;dump", JobSaveLoadTests.returning_player(1, 0f, WHEEL_TUTORIALS)));
+            "key Escape;wait 1;dump;key Escape;wait 1;dump;key Escape;wait 1;dump", SavedGame.player_past_the_wheel()));
 
         Assert.Equal(7, d.Length);
         Assert.Contains("[ScreenPrizeLines]", d[0]);
@@ -49,8 +36,8 @@ public class JobUiTests
     public void The_back_button_closes_the_top_popup_first_and_quitting_shows_the_interstitial_and_ends_the_game()
     {
         string output = HostRun.Play("wait 5;click ScreenMachines on_settings_click;wait 1;dump;key Escape;wait 1;dump;key Escape;wait 1;dump;" +
-            "click PopupQuit quit;wait 3;dump", JobSaveLoadTests.returning_player());
-        string[] d = dumps(output);
+            "click PopupQuit quit;wait 3;dump", SavedGame.player());
+        string[] d = HostRun.dumps(output);
 
         Assert.Contains("[PopupSettings]", d[0]);
         Assert.DoesNotContain("[PopupSettings]", d[1]);
@@ -64,7 +51,7 @@ public class JobUiTests
     [Fact]
     public void A_message_popup_shows_over_the_hud_and_dismisses_itself()
     {
-        string[] d = dumps(HostRun.Play(TO_THE_MACHINE + "click HUDBottom on_claws_click;wait 0.5;dump;wait 2;dump", JobSaveLoadTests.returning_player(1, 0f, WHEEL_TUTORIALS)));
+        string[] d = HostRun.dumps(HostRun.Play(TO_THE_MACHINE + "click HUDBottom on_claws_click;wait 0.5;dump;wait 2;dump", SavedGame.player_past_the_wheel()));
 
         Assert.Contains("[PopupGenericMessage]", d[0]);
         Assert.Contains("m_title_label \"Claws\"", d[0]);
@@ -76,7 +63,7 @@ public class JobUiTests
     public void A_boost_offer_toast_shows_and_dismisses_itself()
     {
         // the offer (for 60 s in the sample) comes 90 s into play, the next one 90 s after it ends
-        string[] d = dumps(HostRun.Play("wait 5;click WidgetMachine on_play_click;wait 5;dump;wait 90;dump;wait 70;dump", JobSaveLoadTests.returning_player(6, 0f, WHEEL_TUTORIALS)));
+        string[] d = HostRun.dumps(HostRun.Play("wait 5;click WidgetMachine on_play_click;wait 5;dump;wait 90;dump;wait 70;dump", SavedGame.player_past_the_wheel(6)));
 
         Assert.DoesNotContain("ToastBoostOffer", d[0]);
         Assert.Contains("Toaster/ToastBoostOffer/m_label_price \"10\"", d[1]);
@@ -86,7 +73,7 @@ public class JobUiTests
     [Fact]
     public void A_new_player_is_led_from_the_coins_bonus_into_the_machine_and_through_the_first_grab_tutorials()
     {
-        string[] d = dumps(HostRun.Play("wait 5;dump;key Escape;wait 1;dump;click WidgetCollect collect;wait 3;dump;" +
+        string[] d = HostRun.dumps(HostRun.Play("wait 5;dump;key Escape;wait 1;dump;click WidgetCollect collect;wait 3;dump;" +
             "click TutorialScreenMachine00 on_play_click;wait 8;dump;click TutorialHUDBottomGrab00 dismiss;wait 13;dump;" +
             "click TutorialToastPrizeLine00 dismiss;wait 3;dump;click TutorialJoystick00 dismiss;wait 3;dump"));
 

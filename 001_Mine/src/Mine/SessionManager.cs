@@ -210,18 +210,15 @@ public class SessionManager : MonoBehaviour
 		s_start_new_session_on_next_resume = new_session_on_resume;
 	}
 
-	public static int num_sessions_played
+	public static int get_num_sessions_played()
 	{
-		get
+		// if num sessions not yet initialized
+		if (SessionManager.Instance.m_num_sessions <= 0)
 		{
-			// if num sessions not yet initialized
-			if (SessionManager.Instance.m_num_sessions <= 0)
-			{
-				SessionManager.increment_session_played();
-			}
-
-			return SessionManager.Instance.m_num_sessions;
+			SessionManager.increment_session_played();
 		}
+
+		return SessionManager.Instance.m_num_sessions;
 	}
 
 	private static void increment_session_played()

@@ -465,7 +465,7 @@ public class Main : MonoBehaviourSingleton<Main>
         if (is_new_session_on_return)
         {
             Session++;
-            AppsFlyer.track_event("SessionStart", SessionManager.num_sessions_played);
+            AppsFlyer.track_event("SessionStart", SessionManager.get_num_sessions_played());
         }
     }
 
@@ -709,7 +709,7 @@ public class Main : MonoBehaviourSingleton<Main>
         StartCoroutine(save_coroutine());
 
         // Attribute another session start event - used for retention analytics.
-        AppsFlyer.track_event("SessionStart", SessionManager.num_sessions_played);
+        AppsFlyer.track_event("SessionStart", SessionManager.get_num_sessions_played());
 
         GameHelper.wait_to_call(this, delegate ()
         {
