@@ -237,7 +237,16 @@ static class MainScene
             "m_node_audio_sources_standard", child(sound, "Standard"), "m_music_fade_in_duration", 1, "m_music_fade_out_duration", 1, "m_music_ducked_modifier", 0.3f,
             "m_music_ducking_duration", 0.5f, "m_music_lifting_duration", 0.5f);
         add<GameMetrics>(root("GameMetrics"));
-        add<GameNotificationManager>(root("GameNotificationManager"), "m_blackout_period_start_hour", 22, "m_blackout_period_end_hour", 8);
+        GameObject notifications = root("GameNotificationManager");
+        add<GameNotificationManager>(notifications, "m_blackout_period_start_hour", 22, "m_blackout_period_end_hour", 8);
+        item<GameNotificationPlayerLapsed>(notifications, "LapsingPrimary", "m_notification_type", NotificationType.PlayerLapsingPrimary, "m_days", 1,
+            "m_alert_title_text", "Prize Claw 2", "m_alert_body_text", "The claw misses you! Come back and grab some prizes.");
+        item<GameNotificationPlayerLapsed>(notifications, "LapsingSecondary", "m_notification_type", NotificationType.PlayerLapsingSecondary, "m_days", 3,
+            "m_alert_title_text", "Prize Claw 2", "m_alert_body_text", "New prizes are waiting in the machine!");
+        item<GameNotificationCollectLoginReward>(notifications, "CollectLoginReward", "m_alert_title_text", "Prize Claw 2",
+            "m_alert_body_text", "Your daily reward is ready to collect!");
+        item<GameNotificationCollectCurrencyLimited>(notifications, "CollectCurrencyLimited", "m_alert_title_text", "Prize Claw 2",
+            "m_alert_body_text", "Your free coins are ready to collect!");
         add<SaleManager>(root("SaleManager"));
         add<PrizeWheelLogic>(root("PrizeWheelLogic"), "m_currency_limited_multiple", 5, "m_currency_limited_min_reward", 10,
             "m_currency_limited_modifier_00", 1, "m_currency_limited_modifier_01", 0.5f, "m_currency_limited_modifier_02", 0.25f);

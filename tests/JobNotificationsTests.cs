@@ -2,14 +2,25 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// The local notifications' fire times (GameNotificationManager): nothing in the game schedules them yet (see the
-// report), so the rule they rest on is tested in-process: no notification in the night's blackout, at most the
-// AB variable's number a day, and those of a day at least its minimum hours apart.
+// The local notifications: on quit the phone's notification service (stubs/Game/NotificationsManager.cs) schedules the
+// game's schedulable ones at the fire times GameNotificationManager gives them, unless the player turned them off.
 public class JobNotificationsTests
 {
+    [Fact]
+    public void Quitting_leaves_the_schedulable_notifications_scheduled_outside_the_blackout()
+    {
+        string output = HostRun.Play("wait 5;click PopupLoginReward dismiss;wait 2", SavedGame.player_past_every_tutorial(3));
+        Match[] scheduled = Regex.Matches(output, "Local notification scheduled: (\\w+) at ([-0-9: ]+): \"Prize Claw 2\"").Cast<Match>().ToArray();
+
+        Assert.Equal(new[] { "CollectLoginReward", "PlayerLapsingPrimary", "PlayerLapsingSecondary" }, scheduled.Select(x => x.Groups[1].Value));
+        Assert.All(scheduled.Select(x => DateTime.Parse(x.Groups[2].Value)), x => Assert.True(x > DateTime.Now && x.Hour >= 8 && x.Hour < 22, x.ToString()));
+        Assert.DoesNotContain("Local notification scheduled", HostRun.Play("wait 8;click HUDTop on_settings_click;wait 1;click PopupSettings on_notifications_click;wait 1", SavedGame.player()));
+    }
+
     [Fact]
     public void Fire_times_avoid_the_blackout_and_are_spread_over_the_days()
     {
