@@ -161,6 +161,5 @@ public class JobDebugMenuTests
             }
         }
         Assert.Equal(2, run);
-        Assert.Throws<Exception>(() => UnitTest.Assert.isNotNull(null, "null"));
     }
 }

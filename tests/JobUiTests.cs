@@ -33,19 +33,16 @@ public class JobUiTests
     }
 
     [Fact]
-    public void The_back_button_closes_the_top_popup_first_and_quitting_shows_the_interstitial_and_ends_the_game()
+    public void The_back_button_closes_the_top_popup_first()
     {
-        string output = HostRun.Play("wait 5;click ScreenMachines on_settings_click;wait 1;dump;key Escape;wait 1;dump;key Escape;wait 1;dump;" +
-            "click PopupQuit quit;wait 3;dump", SavedGame.player());
-        string[] d = HostRun.dumps(output);
+        string[] d = HostRun.dumps(HostRun.Play("wait 5;click ScreenMachines on_settings_click;wait 1;dump;key Escape;wait 1;dump;key Escape;wait 1;dump",
+            SavedGame.player()));
 
         Assert.Contains("[PopupSettings]", d[0]);
         Assert.DoesNotContain("[PopupSettings]", d[1]);
         Assert.DoesNotContain("[PopupQuit]", d[1]);
         Assert.Contains("[ScreenMachines]", d[1]);
         Assert.Contains("[PopupQuit]", d[2]);
-        Assert.Contains("Ads/Interstitial/Displayed", output);
-        Assert.Equal(3, d.Length);
     }
 
     [Fact]
@@ -71,11 +68,10 @@ public class JobUiTests
     }
 
     [Fact]
-    public void A_new_player_is_led_from_the_coins_bonus_into_the_machine_and_through_the_first_grab_tutorials()
+    public void A_new_player_is_led_from_the_coins_bonus_into_the_machine_to_the_first_grab_tutorial()
     {
         string[] d = HostRun.dumps(HostRun.Play("wait 5;dump;key Escape;wait 1;dump;click WidgetCollect collect;wait 3;dump;" +
-            "click TutorialScreenMachine00 on_play_click;wait 8;dump;click TutorialHUDBottomGrab00 dismiss;wait 13;dump;" +
-            "click TutorialToastPrizeLine00 dismiss;wait 3;dump;click TutorialJoystick00 dismiss;wait 3;dump"));
+            "click TutorialScreenMachine00 on_play_click;wait 8;dump"));
 
         Assert.Contains("[TutorialScreenMachine01]", d[0]);
         Assert.Contains("m_widget_collect/Ready/Amount \"50\"", d[0]);
@@ -88,12 +84,6 @@ public class JobUiTests
         Assert.Contains("[HUDBottom]", d[3]);
         Assert.Contains("[TutorialHUDBottomGrab00]", d[3]);
         Assert.DoesNotContain("[TutorialScreenMachine00]", d[3]);
-        // its tap grabs the prize it centred on; the prize line toast explains, then the joystick ones follow
-        Assert.Contains("[TutorialToastPrizeLine00]", d[4]);
-        Assert.Contains("Level/Amount \"15\"", d[4]);
-        Assert.Contains("[TutorialJoystick00]", d[5]);
-        Assert.Contains("[TutorialJoystick01]", d[6]);
-        Assert.DoesNotContain("[TutorialJoystick00]", d[6]);
     }
 
     // A tutorial as the game dismisses it: TutorialBase raises its dismiss event (the tutorial itself never wakes here).

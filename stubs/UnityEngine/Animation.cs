@@ -64,8 +64,6 @@ namespace UnityEngine
         private static readonly List<Animation> s_all = new List<Animation>();
 
         private AnimationClip m_clip;
-        private List<AnimationClip> m_clips = new List<AnimationClip>();
-        private List<string> m_clip_names = new List<string>();
         [NonSerialized] private List<AnimationState> m_states;
 
         static Animation()
@@ -121,7 +119,7 @@ namespace UnityEngine
             }
         }
 
-        // The states are made from the clips on first use, so a copy made by Instantiate gets states of its own.
+        // The state is made from the clip on first use, so a copy made by Instantiate gets a state of its own.
         private List<AnimationState> States
         {
             get
@@ -129,13 +127,9 @@ namespace UnityEngine
                 if (m_states == null)
                 {
                     m_states = new List<AnimationState>();
-                    if (m_clip != null && !m_clips.Contains(m_clip))
+                    if (m_clip != null)
                     {
                         m_states.Add(new AnimationState(m_clip, m_clip.name));
-                    }
-                    for (int i = 0; i < m_clips.Count; i++)
-                    {
-                        m_states.Add(new AnimationState(m_clips[i], m_clip_names[i]));
                     }
                 }
                 return m_states;
@@ -143,16 +137,6 @@ namespace UnityEngine
         }
 
         public IEnumerator GetEnumerator() { return States.GetEnumerator(); }
-
-        public void AddClip(AnimationClip clip, string newName)
-        {
-            m_clips.Add(clip);
-            m_clip_names.Add(newName);
-            if (m_states != null)
-            {
-                m_states.Add(new AnimationState(clip, newName));
-            }
-        }
 
         public bool Play() { return m_clip != null && Play(m_clip.name); }
 

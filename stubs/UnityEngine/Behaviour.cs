@@ -16,8 +16,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled { get { return m_enabled && m_game_object.activeInHierarchy; } }
-
         internal virtual void EngineEnabledChanged() { }
     }
 }

@@ -1,16 +1,10 @@
 // Stand-in for Unity's Camera: nothing is rendered; it maps world points to the screen and back with a plain
-// perspective or orthographic projection over the whole screen.
+// perspective projection (Unity's default 60 degree field of view) over the whole screen.
 namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        private float m_field_of_view = 60f;
-        private bool m_orthographic;
-        private float m_orthographic_size = 5f;
-
-        public float fieldOfView { get { return m_field_of_view; } set { m_field_of_view = value; } }
-        public bool orthographic { get { return m_orthographic; } set { m_orthographic = value; } }
-        public float orthographicSize { get { return m_orthographic_size; } set { m_orthographic_size = value; } }
+        private const float FIELD_OF_VIEW = 60f;
 
         // The first enabled camera tagged MainCamera, as in Unity.
         public static Camera main
@@ -31,7 +25,7 @@ namespace UnityEngine
         // Half the height and half the width of the view at the given distance, in world units.
         private Vector2 half_view(float distance)
         {
-            float half_height = m_orthographic ? m_orthographic_size : distance * Mathf.Tan(m_field_of_view * 0.5f * Mathf.Deg2Rad);
+            float half_height = distance * Mathf.Tan(FIELD_OF_VIEW * 0.5f * Mathf.Deg2Rad);
             return new Vector2(half_height * Screen.width / Screen.height, half_height);
         }
 

@@ -83,19 +83,6 @@ namespace UnityEngine
             foreach (Transform child in m_transform.m_children) child.gameObject.MakeLive();
         }
 
-        internal void MarkAsset()
-        {
-            if (m_asset) return;
-            m_asset = true;
-            s_all.Remove(this);
-            foreach (Component c in m_components)
-            {
-                MonoBehaviour mb = c as MonoBehaviour;
-                if (mb != null) PlayerLoop.s_behaviours.Remove(mb);
-            }
-            foreach (Transform child in m_transform.m_children) child.gameObject.MarkAsset();
-        }
-
         internal void DestroyTree()
         {
             if (m_dying) return;

@@ -1,6 +1,6 @@
 // Stand-in for Unity's Input, Touch, TouchPhase and KeyCode: state fed by the Host before the frame it belongs to.
-// A key pressed with PressKey is down in the next frame and up in the one after; a mouse button change shows
-// in GetMouseButtonDown/Up during the next frame; the touches given to SetTouches hold for the next frame only.
+// A key pressed with PressKey is down in the next frame and up in the one after; the touches given to SetTouches hold
+// for the next frame only. A phone has no mouse and no axes: their buttons stay up and their values 0.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -33,14 +33,11 @@ namespace UnityEngine
     public static class Input
     {
         private static readonly Dictionary<KeyCode, int> s_key_frames = new Dictionary<KeyCode, int>();
-        private static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
         private static Touch[] s_touches = new Touch[0];
         private static int s_touch_frame = -1;
-        private static bool s_mouse_down;
-        private static int s_mouse_frame = -1;
 
         public static bool multiTouchEnabled { get; set; } = true;
-        public static Vector3 mousePosition { get; private set; }
+        public static Vector3 mousePosition { get { return Vector3.zero; } }
 
         public static int touchCount { get { return Time.frameCount == s_touch_frame ? s_touches.Length : 0; } }
 
@@ -67,15 +64,10 @@ namespace UnityEngine
             return s_key_frames.TryGetValue(key, out frame) && frame + 1 == Time.frameCount;
         }
 
-        public static bool GetMouseButton(int button) { return button == 0 && s_mouse_down; }
-        public static bool GetMouseButtonDown(int button) { return GetMouseButton(button) && s_mouse_frame == Time.frameCount; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && !s_mouse_down && s_mouse_frame == Time.frameCount; }
-
-        public static float GetAxis(string axisName)
-        {
-            float value;
-            return s_axes.TryGetValue(axisName, out value) ? value : 0f;
-        }
+        public static bool GetMouseButton(int button) { return false; }
+        public static bool GetMouseButtonDown(int button) { return false; }
+        public static bool GetMouseButtonUp(int button) { return false; }
+        public static float GetAxis(string axisName) { return 0f; }
 
         // Host side: the next frame to run is Time.frameCount + 1.
         public static void PressKey(KeyCode key) { s_key_frames[key] = Time.frameCount + 1; }
@@ -85,17 +77,5 @@ namespace UnityEngine
             s_touches = touches;
             s_touch_frame = Time.frameCount + 1;
         }
-
-        public static void SetMouse(Vector3 position, bool down)
-        {
-            mousePosition = position;
-            if (down != s_mouse_down)
-            {
-                s_mouse_down = down;
-                s_mouse_frame = Time.frameCount + 1;
-            }
-        }
-
-        public static void SetAxis(string axisName, float value) { s_axes[axisName] = value; }
     }
 }

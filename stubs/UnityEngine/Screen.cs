@@ -1,15 +1,9 @@
-// Stand-in for Unity's Screen: a resolution that the Host may set (1280x720 by default).
+// Stand-in for Unity's Screen: a phone's screen of 1280x720.
 namespace UnityEngine
 {
     public static class Screen
     {
-        public static int width { get; private set; } = 1280;
-        public static int height { get; private set; } = 720;
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            Screen.width = width;
-            Screen.height = height;
-        }
+        public static int width { get { return 1280; } }
+        public static int height { get { return 720; } }
     }
 }

@@ -10,7 +10,6 @@ public class EventDelegate
 
     [SerializeField] MonoBehaviour mTarget;
     [SerializeField] string mMethodName;
-    public bool oneShot;
     Callback mCallback;
 
     public EventDelegate() { }
@@ -41,7 +40,6 @@ public class EventDelegate
                 del.Execute();
                 if (i >= list.Count) break;
                 if (list[i] != del) continue;
-                if (del.oneShot) { list.RemoveAt(i); continue; }
             }
             ++i;
         }

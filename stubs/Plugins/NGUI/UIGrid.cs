@@ -1,13 +1,9 @@
-// Stand-in for NGUI's UIGrid: lays its active children out in cells (sorted by name if sorted is set).
+// Stand-in for NGUI's UIGrid: lays its active children out in a row of cells (sorted by name if sorted is set).
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-    public enum Arrangement { Horizontal, Vertical }
-
-    public Arrangement arrangement = Arrangement.Horizontal;
-    public int maxPerLine;
     public float cellWidth = 200f;
     public float cellHeight = 200f;
     public bool sorted;
@@ -25,13 +21,10 @@ public class UIGrid : MonoBehaviour
         }
         if (sorted) list.Sort((a, b) => string.Compare(a.name, b.name));
 
-        int x = 0, y = 0;
+        int x = 0;
         foreach (Transform c in list)
         {
-            float z = c.localPosition.z;
-            c.localPosition = arrangement == Arrangement.Horizontal
-                ? new Vector3(cellWidth * x, -cellHeight * y, z) : new Vector3(cellWidth * y, -cellHeight * x, z);
-            if (++x >= maxPerLine && maxPerLine > 0) { x = 0; ++y; }
+            c.localPosition = new Vector3(cellWidth * x++, 0f, c.localPosition.z);
         }
     }
 }

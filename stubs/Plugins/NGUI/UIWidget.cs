@@ -3,7 +3,8 @@ using UnityEngine;
 
 public class UIWidget : UIRect
 {
-    public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+    // NGUI's values: a 3 x 3 layout, read row by row from the top left (see pivotOffset).
+    public enum Pivot { TopLeft = 0, TopRight = 2, Center = 4 }
     public enum AspectRatioSource { Free, BasedOnWidth, BasedOnHeight }
 
     [SerializeField] protected Color mColor = Color.white;

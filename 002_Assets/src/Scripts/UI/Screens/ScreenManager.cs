@@ -63,15 +63,15 @@ public class ScreenManager : MonoBehaviourSingleton<ScreenManager>
         return false;
     }
 
-    /// <summary>
-    /// Determines whether there is any screen active.
-    /// </summary>
-    /// <returns><c>true</c> if is there is any screen active; otherwise, <c>false</c>.</returns>
     public ScreenBase get_top_screen()
     {
         return m_screen_stack.Count > 0 ? m_screen_stack[m_screen_stack.Count - 1] : null;
     }
 
+    /// <summary>
+    /// Determines whether there is any screen active.
+    /// </summary>
+    /// <returns><c>true</c> if is there is any screen active; otherwise, <c>false</c>.</returns>
     public bool is_any_active()
     {
         foreach (ScreenBase current in m_screen_stack)
