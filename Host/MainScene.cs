@@ -254,6 +254,7 @@ static class MainScene
         add<ClawAutomation>(automation, "m_delay_popup_dismiss", 1, "m_delay_screen_dismiss", 1, "m_delay_tutorial_dismiss", 1,
             "m_currency_limited_percent_check", 0.5f);
         add<ClawCheats>(automation);
+        add<AutomationDataRequestMenuPC2>(root("AutomationDataRequestMenu"));
 
         // the world the claw plays in
         GameObject world = root("World");

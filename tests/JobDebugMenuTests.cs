@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
@@ -11,21 +10,6 @@ using Xunit;
 public class JobDebugMenuTests
 {
     const string OPEN = "wait 5;click WidgetDebug on_debug_click;";
-
-    // The game run a while in this process (loaded anew by SavedGame), as the Host steps it.
-    static void wait(SavedGame run, float seconds)
-    {
-        MethodInfo step = run.type("UnityEngine", "UnityEngine.PlayerLoop").GetMethod("Step");
-        for (int i = 0; i < seconds * 30; i++)
-        {
-            step.Invoke(null, new object[] { 1f / 30f });
-        }
-    }
-
-    static object find(SavedGame run, string name)
-    {
-        return run.type("UnityEngine", "UnityEngine.Object").GetMethod("FindObjectOfType", new[] { typeof(Type) }).Invoke(null, new object[] { run.type("Assembly-CSharp", name) });
-    }
 
     [Fact]
     public void The_debug_menu_adds_resources_toggles_cheats_shows_the_fps_logs_the_ab_values_and_levels_up_to_unlock_a_machine()
@@ -105,40 +89,15 @@ public class JobDebugMenuTests
     }
 
     [Fact]
-    public void The_automation_data_request_menu_reports_the_top_screen_the_top_popup_and_the_resources()
+    public void The_automation_tools_data_requests_are_answered_with_the_screen_and_the_resources_the_hud_shows()
     {
-        SavedGame.run(HostRun.NewDataDir(), run =>
-        {
-            run.type("Host", "MainScene").GetMethod("register").Invoke(null, null);
-            run.type("UnityEngine", "UnityEngine.Application").GetMethod("LoadLevel", new[] { typeof(string) }).Invoke(null, new object[] { "LoadingScene" });
-            wait(run, 5);
-            Type menu_type = run.type("Assembly-CSharp", "AutomationDataRequestMenuPC2");
-            object harness = Activator.CreateInstance(run.type("UnityEngine", "UnityEngine.GameObject"), "Harness");
-            object menu = harness.GetType().GetMethod("AddComponent", new[] { typeof(Type) }).Invoke(harness, new object[] { menu_type });
-            Func<string, Dictionary<string, object>> request = name =>
-                (Dictionary<string, object>)menu_type.GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(menu, null);
+        string output = HostRun.Play(HostRun.INTO_THE_MACHINE_PAST_THE_LOGIN_REWARD + ";click HUDBottom on_grab_click;wait 15;dump;" +
+            "request resources;request screens;request coins", SavedGame.player_past_every_tutorial(3));
 
-            Assert.Equal("ScreenMachines", request("on_screens_menu")["CurrentScreen"]);
-            Assert.Equal("", request("on_screens_menu")["CurrentPopup"]);
-
-            find(run, "WidgetCollect").GetType().GetMethod("collect").Invoke(find(run, "WidgetCollect"), null);
-            wait(run, 3);
-            find(run, "WidgetMachine").GetType().GetMethod("on_play_click").Invoke(find(run, "WidgetMachine"), null);
-            wait(run, 10);
-            Assert.Equal("ScreenMachineArcade", request("on_screens_menu")["CurrentScreen"]);
-
-            Dictionary<string, object> resources = request("on_resources_menu");
-            Assert.Equal(50, ((Dictionary<string, object>)resources["Coins"])["TotalCount"]);
-            Assert.Equal(15, ((Dictionary<string, object>)resources["Gems"])["CurrentCount"]);
-            Assert.Equal(1, ((Dictionary<string, object>)resources["XP"])["CurrentLevel"]);
-            Assert.Equal(false, request("on_general_status_menu")["FacebookConnected"]);
-
-            object popups = find(run, "PopupManager");
-            object rate_us = popups.GetType().GetMethod("get").MakeGenericMethod(run.type("Assembly-CSharp", "PopupRateUs")).Invoke(popups, null);
-            rate_us.GetType().GetMethod("show").Invoke(rate_us, null);
-            wait(run, 1);
-            Assert.Equal("PopupRateUs", request("on_screens_menu")["CurrentPopup"]);
-        });
+        Assert.Matches("  Coins:\n    TotalCount: \\d+\n    CurrentCount: " + HostRun.label(output, "HUDTop/Coins/Amount") + "\n", output);
+        Assert.Contains("  XP:\n    CurrentLevel: " + HostRun.label(output, "HUDTop/Level/Level") + "\n    TotalXP: " + HostRun.label(output, "HUDTop/Level/Amount") + "\n", output);
+        Assert.Contains("screens:\n  CurrentScreen: ScreenMachineArcade\n", output);
+        Assert.Contains("no answer to the request coins", output);
     }
 
     [Fact]

@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// The local notifications: on quit the phone's notification service (stubs/Game/NotificationsManager.cs) schedules the
+// The local notifications: on pause and quit the phone's notification service (stubs/Game/NotificationsManager.cs) schedules the
 // game's schedulable ones at the fire times GameNotificationManager gives them, unless the player turned them off.
 public class JobNotificationsTests
 {
@@ -19,6 +19,18 @@ public class JobNotificationsTests
         Assert.Equal(new[] { "CollectLoginReward", "PlayerLapsingPrimary", "PlayerLapsingSecondary" }, scheduled.Select(x => x.Groups[1].Value));
         Assert.All(scheduled.Select(x => DateTime.Parse(x.Groups[2].Value)), x => Assert.True(x > DateTime.Now && x.Hour >= 8 && x.Hour < 22, x.ToString()));
         Assert.DoesNotContain("Local notification scheduled", HostRun.Play("wait 8;click HUDTop on_settings_click;wait 1;click PopupSettings on_notifications_click;wait 1", SavedGame.player()));
+    }
+
+    [Fact]
+    public void Pausing_schedules_the_notifications_and_coming_back_clears_them_in_a_new_session()
+    {
+        string output = HostRun.Play("wait 5;click PopupLoginReward dismiss;wait 2;pause;wait 600;resume", SavedGame.player_past_every_tutorial(3));
+        string paused = output.Substring(output.IndexOf("> pause"));
+        string resumed = output.Substring(output.IndexOf("> resume"));
+
+        Assert.Equal(3, Regex.Matches(paused.Substring(0, paused.Length - resumed.Length), "Local notification scheduled: ").Count);
+        Assert.Contains("Local notifications cleared: 3", resumed);
+        Assert.Contains("SessionStart, 2)", resumed);
     }
 
     [Fact]

@@ -62,6 +62,7 @@ public class NotificationsManager : MonoBehaviour
         }
         else
         {
+            Debug.Log("Local notifications cleared: " + m_scheduled.Count);
             m_scheduled.Clear();
         }
     }
