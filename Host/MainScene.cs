@@ -790,7 +790,7 @@ static class MainScene
     }
 
     // The Arcade: prizes lie on the floor (y 0) of a 10 x 10 area, the bin takes its near left corner, the rope moves at height 6;
-    // the floor halts the lowering claw; a thin column over the bin centre takes in what is carried there.
+    // the floor halts the lowering claw and holds up what lies on it; the bin's mouth, just above it, takes in what falls there.
     static GameObject machine_logic()
     {
         GameObject machine = new GameObject("MachineLogic");
@@ -798,10 +798,11 @@ static class MainScene
         floor.transform.localPosition = new Vector3(0, -0.5f, 0);
         floor.transform.localScale = new Vector3(10, 1.5f, 10);
         collider<CapsuleCollider>(floor, Vector3.zero, 0.5f, true).height = 1;
+        collider<CapsuleCollider>(floor, Vector3.zero, 0.5f, false).height = 1;
         add<RopeHaltTrigger>(floor, "m_target_layer_name", "Claw");
         GameObject bin = child(machine, "Bin");
-        bin.transform.localPosition = new Vector3(-4, 5, -4);
-        bin.transform.localScale = new Vector3(0.2f, 12, 0.2f);
+        bin.transform.localPosition = new Vector3(-4, 1, -4);
+        bin.transform.localScale = new Vector3(2, 0.5f, 2);
         collider<CapsuleCollider>(bin, Vector3.zero, 0.5f, true).height = 1;
         bin.AddComponent<WorldObjectAcquisitionBin>();
         GameObject spawn = child(machine, "SpawnArea");

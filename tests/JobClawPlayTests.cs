@@ -3,8 +3,9 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// Claw play, machines, prize lines and flyoffs, played through the Host. The stand-in has no gravity or contact: a
-// grab carries its prize only when the game guarantees it (the first-grab tutorial, or the debug menu's claw cheat).
+// Claw play, machines, prize lines and flyoffs, played through the Host. The stand-in has gravity but no contact: a
+// grab carries its prize only when the game guarantees it (the first-grab tutorial, or the debug menu's claw cheat);
+// the claw opens over the bin and the prize falls in.
 public class JobClawPlayTests
 {
     const string TO_THE_ARCADE = "wait 5;click WidgetCollect collect;wait 1;click WidgetMachine on_play_click;wait 8;";
@@ -14,7 +15,7 @@ public class JobClawPlayTests
     public void The_first_grab_carries_the_prize_under_the_claw_to_the_bin_and_flies_its_rewards_home()
     {
         // the grab tutorial centres the claw on the closest prize (the cupcake) and its tap guarantees the grab
-        string[] d = HostRun.dumps(HostRun.Play(TO_THE_ARCADE + "dump;click TutorialHUDBottomGrab00 dismiss;wait 7;dump;wait 6;dump"));
+        string[] d = HostRun.dumps(HostRun.Play(TO_THE_ARCADE + "dump;click TutorialHUDBottomGrab00 dismiss;wait 8;dump;wait 5;dump"));
 
         Assert.Contains("[TutorialHUDBottomGrab00]", d[0]);
         Assert.Equal("5 XP", HostRun.label(d[1], "FlyoffTextUp(Clone)/m_label"));
@@ -31,13 +32,15 @@ public class JobClawPlayTests
     [Fact]
     public void The_joystick_steers_the_claw_to_the_prize_it_then_grabs()
     {
-        // from the middle (over the cupcake) towards the donut at (2, 2)
-        string[] d = HostRun.dumps(HostRun.Play(TO_THE_ARCADE + GUARANTEE + "touch 640 360 Began;touch 740 460 Moved;wait 1.2;touch 740 460 Ended;"
-            + "click HUDBottom on_grab_click;wait 12;dump", SavedGame.player_past_the_wheel()));
+        // from the middle (over the cupcake) towards the donut at (2, 2); the spawn wave after it reuses the donut's object
+        string[] d = HostRun.dumps(HostRun.Play(HostRun.INTO_THE_MACHINE_PAST_THE_LOGIN_REWARD + ";" + GUARANTEE + "touch 640 360 Began;touch 740 460 Moved;"
+            + "wait 1.2;touch 740 460 Ended;click HUDBottom on_grab_click;wait 12;dump", SavedGame.player_past_every_tutorial(3)));
 
         Assert.Equal("0/1", HostRun.label(d[0], "ToastPrizeLine/m_widget_prize_line/Prize0/Count"));
         Assert.Null(HostRun.label(d[0], "ToastPrizeLine/m_widget_prize_line/Prize1/Count"));
         Assert.Equal("Donut", HostRun.label(d[0], "ToastPrizeLine/m_widget_prize_line/Prize1/Name"));
+        // the mission counts every loot acquired: the donut once
+        Assert.Equal("1 / 5", HostRun.label(d[0], "ToastMission0/Label"));
     }
 
     [Fact]

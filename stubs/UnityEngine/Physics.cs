@@ -1,6 +1,7 @@
 // Stand-in for Unity's physics (Physics, Rigidbody, Collider, SphereCollider, CapsuleCollider, CharacterJoint,
-// ForceMode) without a simulation: bodies that are not kinematic move by their velocity each fixed step (no gravity,
-// no contacts), a joint holds its connected body at the joint's position, and trigger messages are sent when the bounds of enabled colliders start or stop overlapping.
+// ForceMode) without a simulation: bodies that are not kinematic move by their velocity each fixed step and fall by
+// gravity until the bottom of their bounds lies in a collider that is not a trigger (no other contacts), a joint holds
+// its connected body at the joint's position, and trigger messages are sent when the bounds of enabled colliders start or stop overlapping.
 using System;
 using System.Collections.Generic;
 
@@ -108,11 +109,12 @@ namespace UnityEngine
         private static void fixed_step()
         {
             s_bodies.RemoveAll(x => x == null);
+            List<Collider> colliders = live_colliders();
             foreach (Rigidbody body in s_bodies.ToArray())
             {
                 if (body != null && !body.gameObject.m_asset && body.gameObject.activeInHierarchy)
                 {
-                    body.move(Time.fixedDeltaTime);
+                    body.move(Time.fixedDeltaTime, s_joints.Exists(x => x != null && x.connectedBody == body) || rests(body, colliders));
                 }
             }
             s_joints.RemoveAll(x => x == null);
@@ -125,6 +127,19 @@ namespace UnityEngine
                 }
             }
             check_triggers();
+        }
+
+        // The bottom of the body's bounds lies in a collider of another body or of none that is not a trigger.
+        private static bool rests(Rigidbody body, List<Collider> colliders)
+        {
+            Collider own = body.GetComponent<Collider>();
+            if (own == null)
+            {
+                return false;
+            }
+            Bounds bounds = own.bounds;
+            Vector3 bottom = new Vector3(bounds.center.x, bounds.min.y, bounds.center.z);
+            return colliders.Exists(x => !x.isTrigger && x.bounds.Contains(bottom) && x.attachedRigidbody != body);
         }
 
         // As in Unity, a pair sends trigger messages when one of the two is a trigger and one has a rigidbody.
@@ -228,11 +243,19 @@ namespace UnityEngine
         public void WakeUp() { m_sleeping = false; }
         public bool IsSleeping() { return m_sleeping; }
 
-        internal void move(float delta_time)
+        internal void move(float delta_time, bool held_up)
         {
             if (m_is_kinematic || m_sleeping)
             {
                 return;
+            }
+            if (!held_up)
+            {
+                m_velocity += new Vector3(0f, -9.81f, 0f) * delta_time;
+            }
+            else if (m_velocity.y < 0f)
+            {
+                m_velocity.y = 0f;
             }
             float damping = Mathf.Clamp01(1f - m_drag * delta_time);
             m_velocity *= damping;
