@@ -88,6 +88,7 @@ static class MainScene
         Resources.Register("UI/ScreenShop", screen_shop());
         Resources.Register("UI/PopupSettings", popup_settings());
         Resources.Register("UI/PopupWatchVideos", popup_watch_videos());
+        Resources.Register("UI/PopupFacebookInvite", popup_facebook_invite());
         foreach (Type type in Array.FindAll(typeof(FlyoffBase).Assembly.GetTypes(), x => typeof(FlyoffBase).IsAssignableFrom(x) && !x.IsAbstract))
         {
             Resources.Register("UI/" + type.Name, flyoff(type));
@@ -491,6 +492,8 @@ static class MainScene
         add<WidgetFacebook>(facebook, "m_display_login_reward", reward, "m_label_currency_limited", label(reward, "Amount"), "m_display_connecting",
             label(facebook, "Connecting").gameObject, "m_display_login", label(facebook, "Login").gameObject, "m_display_logout", label(facebook, "Logout").gameObject,
             "m_display_invite", item<Animation>(facebook, "Invite").gameObject);
+        GameObject google_play = child(popup, "GooglePlayGames");
+        add<WidgetGooglePlayGames>(google_play, "m_label", label(google_play, "Label"));
         Resources.FillBlank(popup);
         return popup;
     }
@@ -501,6 +504,19 @@ static class MainScene
         GameObject popup = new GameObject("PopupWatchVideos");
         add<PopupWatchVideos>(popup, "m_displays_multiplier", new object[] { child(popup, "Multiplier0"), child(popup, "Multiplier1"), child(popup, "Multiplier2") },
             "m_impact_tween", item<TweenScale>(popup, "Impact"), "m_speed_slider", 0.05f, "m_time_out", 30, "m_base_points", 10, "m_points_per_currency_premium", 10);
+        Resources.FillBlank(popup);
+        return popup;
+    }
+
+    // The Facebook invite popup: a progress slider in its own bar for each friend bonus tier.
+    static GameObject popup_facebook_invite()
+    {
+        GameObject popup = new GameObject("PopupFacebookInvite");
+        for (int i = 0; i < 4; ++i)
+        {
+            item<UISlider>(child(popup, "Tier" + i), "Slider");
+        }
+        add<PopupFacebookInvite>(popup);
         Resources.FillBlank(popup);
         return popup;
     }

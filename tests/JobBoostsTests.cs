@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Xunit;
 
@@ -8,10 +9,11 @@ public class JobBoostsTests
     [Fact]
     public void The_boost_offer_sells_a_boost_that_runs_its_time_and_expires()
     {
+        // the cross promotion, which takes the first offer's turn past its unlock level, was shown lately
         string output = HostRun.Play("wait 5;click WidgetDebug on_debug_click;pick Resource...;pick Free Spins...;pick Subtract...;pick -1 Free Spins;"
             + "pick ...Go Back;pick ...Go Back;pick XP...;pick Add...;pick +1,000 XP;click WidgetDebug on_debug_click;click WidgetMachine on_play_click;"
             + "wait 8;click PopupLevelUp dismiss;wait 130;click ToastBoostOffer on_click;wait 2;dump;click PopupBoostOffer on_confirm_click;wait 3;dump;"
-            + "wait 60;dump", SavedGame.player());
+            + "wait 60;dump", SavedGame.player("BoostManager::CrossPromoShown", DateTime.Now));
 
         Assert.Equal(new[] { "Double Rewards" }, HostRun.labels(output, "PopupBoostOffer/Title"));
         Assert.Equal(new[] { "10" }, HostRun.labels(output, "PopupBoostOffer/m_price"));

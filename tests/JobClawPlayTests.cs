@@ -15,7 +15,8 @@ public class JobClawPlayTests
     public void The_first_grab_carries_the_prize_under_the_claw_to_the_bin_and_flies_its_rewards_home()
     {
         // the grab tutorial centres the claw on the closest prize (the cupcake) and its tap guarantees the grab
-        string[] d = HostRun.dumps(HostRun.Play(TO_THE_ARCADE + "dump;click TutorialHUDBottomGrab00 dismiss;wait 8;dump;wait 5;dump"));
+        string output = HostRun.Play(TO_THE_ARCADE + "dump;click TutorialHUDBottomGrab00 dismiss;wait 8;dump;wait 5;dump");
+        string[] d = HostRun.dumps(output);
 
         Assert.Contains("[TutorialHUDBottomGrab00]", d[0]);
         Assert.Equal("5 XP", HostRun.label(d[1], "FlyoffTextUp(Clone)/m_label"));
@@ -27,6 +28,7 @@ public class JobClawPlayTests
         Assert.Equal("Cupcake", HostRun.label(d[2], "ToastPrizeLine/m_widget_prize_line/Prize0/Name"));
         Assert.Null(HostRun.label(d[2], "ToastPrizeLine/m_widget_prize_line/Prize0/Count"));
         Assert.Equal("0/1", HostRun.label(d[2], "ToastPrizeLine/m_widget_prize_line/Prize1/Count"));
+        Assert.Contains("Metrics: [Info3] Resources/Coins/Spent: 5 {\"Source\":\"GrabPress\"}", output);
     }
 
     [Fact]

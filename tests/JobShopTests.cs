@@ -33,7 +33,7 @@ public class JobShopTests
             SavedGame.player("SaleCurrencyPremium::TimeRemainingSeconds", 600f));
         string[] dumps = HostRun.dumps(output);
 
-        Assert.Equal("9:52", HostRun.label(dumps[0], "PopupSaleCurrencyPremium/m_label_timer"));
+        Assert.Equal("9:50", HostRun.label(dumps[0], "PopupSaleCurrencyPremium/m_label_timer"));
         Assert.Contains("Gems0/m_label_amount \"75 Gems\"", dumps[1]);
         Assert.Contains("Gems0/m_label_price \"$0.99\"", dumps[1]);
         Assert.Contains("Gems0/Sale \"50%", dumps[1]);
@@ -50,7 +50,7 @@ public class JobShopTests
         Assert.Contains("PopupStarterPack/m_widget_iap/m_label_price \"$4.99\"", dumps[0]);
         Assert.Contains("PopupStarterPack/m_label_boosts \"1 Boosts\"", dumps[0]);
         Assert.Contains("PopupStarterPack/m_label_currency_limited \"500 Coins\"", dumps[0]);
-        Assert.Equal("7:59:52", HostRun.label(dumps[0], "PopupStarterPack/m_label_timer"));
+        Assert.Equal("7:59:50", HostRun.label(dumps[0], "PopupStarterPack/m_label_timer"));
         Assert.Contains("IAPStore: purchase of CurrencyPremiumPackOne not paid", output);
         Assert.Equal(HostRun.label(dumps[0], "HUDTop/Coins/Amount"), HostRun.label(dumps[1], "HUDTop/Coins/Amount"));
         Assert.Equal("15", HostRun.label(dumps[1], "HUDTop/Gems/Amount"));

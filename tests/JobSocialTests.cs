@@ -1,22 +1,28 @@
 using UnityEngine;
 using Xunit;
 
-// Facebook through the SocialManager: the login (and its one-time reward), friends and their coin bonus, app invites.
+// Facebook through the SocialManager: the login (and its one-time reward), friends and their coin bonus, app invites;
+// Google Play Games' achievements.
 public class JobSocialTests
 {
     [Fact]
-    public void A_facebook_login_from_the_settings_fails_signed_out_and_offers_the_reward_again()
+    public void Sharing_the_login_reward_signs_in_pays_the_facebook_login_reward_and_posts_and_the_invite_popup_sends()
     {
-        string output = HostRun.Play("wait 8;click HUDTop on_settings_click;wait 1;dump;click WidgetFacebook on_login_click;dump;wait 1;dump");
-        string[] dumps = HostRun.dumps(output);
+        string output = HostRun.Play("wait 5;click PopupLoginReward on_share_click;wait 2;dump;click HUDTop on_settings_click;wait 1;"
+            + "click WidgetFacebook on_invite_click;wait 2;click PopupFacebookInvite on_invite_click;wait 1", SavedGame.player_past_every_tutorial(3));
 
-        Assert.Contains("PopupSettings/Facebook/LoginReward/Amount \"+10\"", dumps[0]);
-        Assert.Contains("PopupSettings/Facebook/Connecting", dumps[1]);
-        Assert.DoesNotContain("Facebook/LoginReward", dumps[1]);
-        Assert.Contains("PopupSettings/Facebook/LoginReward/Amount \"+10\"", dumps[2]);
-        Assert.DoesNotContain("Facebook/Connecting", dumps[2]);
-        Assert.DoesNotContain("Facebook/Logout", dumps[2]);
-        Assert.Equal("15", HostRun.label(dumps[2], "HUDTop/Gems/Amount"));
+        Assert.Equal("25", HostRun.label(output, "HUDTop/Gems/Amount"));
+        Assert.Contains("Facebook feed post by Player: Loyalty Bonus | Prize Claw 2 | I collected 30 Coins for playing today!", output);
+        Assert.Contains("Facebook app request 1 from Player", output);
+    }
+
+    [Fact]
+    public void Signed_in_to_google_play_games_the_fiftieth_coin_collection_reports_its_achievement()
+    {
+        string output = HostRun.Play("wait 5;click WidgetCollect collect", SavedGame.player("Statistics::NumCurrencyLimitedCollected", 49));
+
+        Assert.Contains("GooglePlayGames: Signed in", output);
+        Assert.Contains("Social.ReportProgress: CgkI_8aC3qgREAIQAg at 100%\n", output);
     }
 
     [Fact]
@@ -38,11 +44,6 @@ public class JobSocialTests
         social.on_setup();
         try
         {
-            GCFacebookManager.Instance.login();
-            PlayerLoop.Step(0.1f);
-            Assert.False(GCFacebookManager.Instance.IsLoggedIn);
-            Assert.Equal(0, gems.Amount);
-
             FacebookSdk.SignIn("Ann", "Bob", "Cyd", "Dee");
             GCFacebookManager.Instance.login();
             PlayerLoop.Step(0.1f);

@@ -59,8 +59,11 @@ public class JobUiTests
     [Fact]
     public void A_boost_offer_toast_shows_and_dismisses_itself()
     {
-        // the offer (for 60 s in the sample) comes 90 s into play, the next one 90 s after it ends
-        string[] d = HostRun.dumps(HostRun.Play("wait 5;click WidgetMachine on_play_click;wait 5;dump;wait 90;dump;wait 70;dump", SavedGame.player_past_the_wheel(6)));
+        // the offer (for 60 s in the sample) comes 90 s into play, the next one 90 s after it ends; the cross promotion,
+        // which takes the first offer's turn past its unlock level, was shown lately
+        string dir = SavedGame.player_past_the_wheel(6);
+        SavedGame.edit(dir, "BoostManager::CrossPromoShown", DateTime.Now);
+        string[] d = HostRun.dumps(HostRun.Play("wait 5;click WidgetMachine on_play_click;wait 5;dump;wait 90;dump;wait 70;dump", dir));
 
         Assert.DoesNotContain("ToastBoostOffer", d[0]);
         Assert.Contains("Toaster/ToastBoostOffer/m_label_price \"10\"", d[1]);

@@ -48,13 +48,13 @@ sealed class SavedGame : AssemblyLoadContext
         return owner.GetMethods().First(x => x.Name == parts[1] && x.GetParameters().Length == args.Length).Invoke(null, args);
     }
 
-    // Sets the keys to the values (int, float, bool) and saves the game state where Main saves it.
+    // Sets the keys to the values (int, float, bool, DateTime) and saves the game state where Main saves it.
     void save(params object[] keys_and_values)
     {
         for (int i = 0; i < keys_and_values.Length; i += 2)
         {
             object value = keys_and_values[i + 1];
-            call(value is int ? "SaveSystem.set_int" : value is float ? "SaveSystem.set_float" : "SaveSystem.set_bool", keys_and_values[i], value);
+            call(value is int ? "SaveSystem.set_int" : value is float ? "SaveSystem.set_float" : value is DateTime ? "SaveSystem.set_date" : "SaveSystem.set_bool", keys_and_values[i], value);
         }
         call("SaveSystem.save_game_state", "PrizeClaw2Save");
     }

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class StartTests
@@ -11,9 +12,14 @@ public class StartTests
         Assert.Contains("--- Game Initialized ---", first);
         Assert.Contains("HUDTop/Gems/Amount", first);
         Assert.Contains("Sessions:num_played\t1", File.ReadAllText(Path.Combine(dir, "PlayerPrefs.txt")));
+        // the device's advertiser id starts Leanplum, the metrics and AppsFlyer; the install keeps it
+        string id = Regex.Match(first, "Metrics: initialized for user (\\S+)").Groups[1].Value;
+        Assert.Contains("Plugins/Leanplum/ConnectSuccess", first);
+        Assert.Contains("GCAppsFlyer.initialize(, " + id + ")", first);
 
         string second = HostRun.Play("wait 5", dir);
         Assert.Contains("--- Game Initialized ---", second);
         Assert.Contains("Sessions:num_played\t2", File.ReadAllText(Path.Combine(dir, "PlayerPrefs.txt")));
+        Assert.Contains("Metrics: initialized for user " + id, second);
     }
 }

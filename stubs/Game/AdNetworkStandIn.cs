@@ -42,7 +42,7 @@ public class AdNetworkStandIn : AdWrapperBase, IBanner, IInterstitial, IIncentiv
 
     public bool enable(float refresh_frequency, AdSystemBannerPosition position, Hashtable parameters)
     {
-        report("banner_loaded_listener", IDENTITY);
+        report("banner_loaded_listener", get_identity());
         return true;
     }
 
@@ -73,7 +73,7 @@ public class AdNetworkStandIn : AdWrapperBase, IBanner, IInterstitial, IIncentiv
     void IInterstitial.cache(string placement_alias, string placement_id)
     {
         m_cached_interstitials.Add(placement_id);
-        report("interstitial_loaded_listener", IDENTITY + "_" + placement_id);
+        report("interstitial_loaded_listener", get_identity() + "_" + placement_id);
     }
 
     bool IInterstitial.has_cached(string placement_id)
@@ -84,14 +84,14 @@ public class AdNetworkStandIn : AdWrapperBase, IBanner, IInterstitial, IIncentiv
     void IInterstitial.show(string placement_alias, string placement_id)
     {
         m_cached_interstitials.Remove(placement_id);
-        report("interstitial_displayed_listener", IDENTITY + "_" + placement_id);
-        report("interstitial_dismissed_listener", IDENTITY + "_" + placement_id);
+        report("interstitial_displayed_listener", get_identity() + "_" + placement_id);
+        report("interstitial_dismissed_listener", get_identity() + "_" + placement_id);
     }
 
     void IIncentivized.cache(string placement_alias, string placement_id)
     {
         m_cached_incentivized.Add(placement_id);
-        report("incentivized_loaded_listener", IDENTITY + "_" + placement_id);
+        report("incentivized_loaded_listener", get_identity() + "_" + placement_id);
     }
 
     bool IIncentivized.has_cached(string placement_id)
@@ -102,15 +102,20 @@ public class AdNetworkStandIn : AdWrapperBase, IBanner, IInterstitial, IIncentiv
     void IIncentivized.show(string placement_alias, string placement_id)
     {
         m_cached_incentivized.Remove(placement_id);
-        report("incentivized_displayed_listener", IDENTITY + "_" + placement_id);
+        report("incentivized_displayed_listener", get_identity() + "_" + placement_id);
+        show_incentivized(placement_alias, placement_id);
+    }
 
+    // The shown ad runs to its end: its reward, then dismissed.
+    protected virtual void show_incentivized(string placement_alias, string placement_id)
+    {
         Dictionary<string, string> reward = new Dictionary<string, string>();
-        reward[AdSystemCore.JSON_PROVIDER_NAME_KEY] = IDENTITY;
+        reward[AdSystemCore.JSON_PROVIDER_NAME_KEY] = get_identity();
         reward[AdSystemCore.JSON_PLACEMENT_ALIAS_KEY] = placement_alias;
         reward[AdSystemCore.JSON_REWARD_AMOUNT_KEY] = get_reward_amount(placement_alias, placement_id);
         report("incentivized_reward_granted_listener", reward.to_json());
 
-        report("incentivized_dismissed_listener", IDENTITY + "_" + placement_id);
+        report("incentivized_dismissed_listener", get_identity() + "_" + placement_id);
     }
 
     private string get_reward_amount(string placement_alias, string placement_id)
@@ -120,7 +125,7 @@ public class AdNetworkStandIn : AdWrapperBase, IBanner, IInterstitial, IIncentiv
             AdMediation mediation = AdSystemProfileParserJSON.parse(profile.text).get_mediation(placement_alias, AdMediation.ServiceType.Incentivized);
             for (AdProvider provider = mediation != null ? mediation.get_first_provider() : null; provider != null; provider = mediation.get_next_provider())
             {
-                if (provider.m_provider == IDENTITY && provider.m_placement_id == placement_id)
+                if (provider.m_provider == get_identity() && provider.m_placement_id == placement_id)
                 {
                     return provider.m_params[AdSystemCore.JSON_REWARD_AMOUNT_KEY] as string;
                 }
@@ -130,7 +135,7 @@ public class AdNetworkStandIn : AdWrapperBase, IBanner, IInterstitial, IIncentiv
     }
 
     // Calls the listener and its metrics twin (track_...), as the native SDKs send both.
-    private void report(string listener, string message)
+    protected void report(string listener, string message)
     {
         GameObject listener_object = GameObject.Find(m_listener_object_name);
         listener_object.SendMessage(listener, message);

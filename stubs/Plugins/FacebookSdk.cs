@@ -1,23 +1,25 @@
-// Stand-in for the Facebook SDK behind the GCFacebookManager. Nothing reaches Facebook: no account is signed in on
-// this machine, so a login, a feed post or an app invite fails, unless a test calls SignIn. With an account, a login
-// succeeds, a feed post is logged, and an app invite goes to the account's friends.
+// Stand-in for the Facebook SDK behind the GCFacebookManager. Nothing reaches Facebook: a login signs in the local
+// player (the player accepts Facebook's dialog), who has no friends playing; signed in, a feed post and an app request
+// are logged and reported sent; a logout signs out. A test may sign in an account with friends instead (SignIn).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 public static class FacebookSdk
 {
-    private static string s_account_name;
+    private const string LOCAL_PLAYER = "Player";
+
+    private static string s_account_name = LOCAL_PLAYER;
     private static List<string> s_account_friends = new List<string>();
     private static int s_num_requests;
 
     public static bool IsLoggedIn { get; private set; }
     public static string UserName { get; private set; }
 
-    // Test-only: a Facebook account with these friends is signed in on this device.
+    // Test-only: a login signs in this account, with these friends; null is the local player again.
     public static void SignIn(string user_name, params string[] friend_names)
     {
-        s_account_name = user_name;
+        s_account_name = user_name ?? LOCAL_PLAYER;
         s_account_friends = new List<string>(friend_names);
     }
 
@@ -31,9 +33,9 @@ public static class FacebookSdk
     {
         ServiceQueue.post(() =>
         {
-            IsLoggedIn = s_account_name != null;
+            IsLoggedIn = true;
             UserName = s_account_name;
-            on_done(IsLoggedIn ? null : "No Facebook account on this device");
+            on_done(null);
         });
     }
 

@@ -1,6 +1,8 @@
-// Stand-in for the Google Play Games plugin's PlayGamesPlatform. No Google account is signed in on this machine:
-// authentication fails and achievement progress is not recorded.
+// Stand-in for the Google Play Games plugin's PlayGamesPlatform. Nothing reaches Google: authentication signs in the
+// local player (the player accepts the sign-in), answered on the next frame, and makes that player Social's signed-in
+// local user; sign-out signs out. An achievement increment answers whether a player is signed in.
 using System;
+using UnityEngine;
 
 namespace GooglePlayGames
 {
@@ -15,21 +17,26 @@ namespace GooglePlayGames
 
         public bool IsAuthenticated()
         {
-            return false;
+            return Social.LocalUserAuthenticated;
         }
 
         public void Authenticate(Action<bool> callback)
         {
-            ServiceQueue.post(() => callback(false));
+            ServiceQueue.post(() =>
+            {
+                Social.LocalUserAuthenticated = true;
+                callback(true);
+            });
         }
 
         public void SignOut()
         {
+            Social.LocalUserAuthenticated = false;
         }
 
         public void IncrementAchievement(string achievementID, int steps, Action<bool> callback)
         {
-            ServiceQueue.post(() => callback(false));
+            ServiceQueue.post(() => callback(IsAuthenticated()));
         }
     }
 }

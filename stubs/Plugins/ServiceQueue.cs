@@ -1,4 +1,4 @@
-// Shared by the outside-service stand-ins (store, network, Facebook, Google Play Games): those services answer
+// Shared by the outside-service stand-ins (device, store, network, Facebook, Google Play Games): those services answer
 // asynchronously, so each stand-in posts its answer here and it is delivered on the next frame.
 using System;
 using System.Collections.Generic;

@@ -702,6 +702,7 @@ public class Main : MonoBehaviourSingleton<Main>
         // Loaded already? (i.e. Standalone environments). Do loaded behavior.
         // Load global managers here.
         load_global_managers();
+        Achievements.on_setup();
 
         setup_listeners();
         NetworkTime.initialize();

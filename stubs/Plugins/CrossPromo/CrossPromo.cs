@@ -1,4 +1,6 @@
-// Stand-in for the cross-promotion service: it downloads no campaign, so none is ready and no texture is held.
+// Stand-in for the cross-promotion service. Nothing reaches its server: setup "downloads" a blank texture for each
+// key given, answered on the next frame, and the promotion is then ready; a redirect logs the target that it would
+// open (no campaign and so no URL comes from a server here).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,13 +10,21 @@ public static class CrossPromo
 
     public static Dictionary<string, Texture> DownloadedTextures { get { return s_downloaded_textures; } }
     public static string CampaignName { get { return string.Empty; } }
-    public static bool IsCrossPromotionReady { get { return false; } }
+    public static bool IsCrossPromotionReady { get { return s_downloaded_textures.Count > 0; } }
 
     public static void setup(string[] texture_keys)
     {
+        ServiceQueue.post(() =>
+        {
+            foreach (string key in texture_keys)
+            {
+                s_downloaded_textures[key] = new Texture2D { name = key };
+            }
+        });
     }
 
     public static void redirect_to_target_url(string texture_key)
     {
+        Debug.Log("CrossPromo: redirect to the target URL of the campaign's " + texture_key);
     }
 }
