@@ -85,6 +85,7 @@ static class MainScene
         Resources.Register("UI/ScreenMachines", screen_machines());
         Resources.Register("UI/ScreenPrizeLines", screen_prize_lines());
         Resources.Register("UI/PopupConfirmation", popup_confirmation());
+        Resources.Register("UI/PopupPrizeInfo", popup_prize_info());
         Resources.Register("UI/ScreenShop", screen_shop());
         Resources.Register("UI/PopupSettings", popup_settings());
         Resources.Register("UI/PopupWatchVideos", popup_watch_videos());
@@ -97,6 +98,7 @@ static class MainScene
         Resources.Register("UI/ScreenClaws", screen_claws());
         Resources.Register("UI/PopupClawSell", popup_message<PopupClawSell>(30));
         Resources.Register("UI/PopupClawAttribute", popup_message<PopupClawAttribute>(5));
+        Resources.Register("UI/PopupPlayerResourceInfo", popup_message<PopupPlayerResourceInfo>(30));
         Resources.Register("UI/WidgetDebug", widget_debug());
         Resources.Register("UI/WidgetRewardIcon", widget_reward_icon());
         Resources.Register("UI/ScreenPrizeWheel", screen_prize_wheel());
@@ -106,6 +108,10 @@ static class MainScene
         add<TutorialScreenPrizeWheel00>(first_spin, "m_forced_slot_type", PrizeWheelSlotType.PrizeOne);
         Resources.FillBlank(first_spin);
         Resources.Register("UI/TutorialScreenPrizeWheel00", first_spin);
+        GameObject line_tutorial = new GameObject("TutorialScreenPrizeLines00"); // a completed line's tutorial shows its new bonus level
+        add<TutorialScreenPrizeLines00>(line_tutorial, "m_widget_bonus_level", bonus_level(line_tutorial));
+        Resources.FillBlank(line_tutorial);
+        Resources.Register("UI/TutorialScreenPrizeLines00", line_tutorial);
         Resources.Register("UI/PopupMysteryReward", popup_mystery_reward());
         Resources.Register("UI/PopupBoostOffer", set(popup_message<PopupBoostOffer>(30).GetComponent<PopupBoostOffer>(), "m_dismiss_on_confirm", true).gameObject);
         Joystick joystick = add<Joystick>(new GameObject("Joystick"));
@@ -166,10 +172,12 @@ static class MainScene
 
         GameObject boosts = root("BoostManager");
         add<BoostManager>(boosts, "m_expiring_threshold", 10, "m_expired_step", 30, "m_expires_until_step", 3, "m_max_active_boosts", 2,
-            "m_offers", new[] { set(new BoostOffer(), "m_boost_type", BoostType.ResourceMultiplier, "m_utility", 1, "m_utility_min", 0.2f,
-                "m_utility_step_accept", 0.1f, "m_utility_step_view", 0.05f, "m_duration", 60) });
+            "m_offers", new[] { boost_offer(BoostType.ResourceMultiplier), boost_offer(BoostType.MagnetClaw), boost_offer(BoostType.FastRope) });
         boost<BoostResourceMultiplier>(boosts, BoostType.ResourceMultiplier, "Double Rewards", 2, 1);
-        boost<BoostMagnetClaw>(boosts, BoostType.MagnetClaw, "Magnet Claw", 0.5f, 1, "m_magnet_strength", 5);
+        // the magnet pulls the three closest objects and may drop one on the way
+        boost<BoostMagnetClaw>(boosts, BoostType.MagnetClaw, "Magnet Claw", 0.5f, 1, "m_magnet_strength", 5, "m_objects_grabbed", 3, "m_drop_data", new[] {
+            set(new MagnetEffectDropData(), "m_objects_dropped", 0, "m_weight", 2), set(new MagnetEffectDropData(), "m_objects_dropped", 1, "m_weight", 1) },
+            "m_capsule_resource_weight", 1, "m_capsule_boost_weight", 1, "m_capsule_claw_weight", 1);
         boost<Boost>(boosts, BoostType.FastRope, "Fast Rope", 2, 1);
 
         GameObject powers = root("PowerManager");
@@ -188,6 +196,10 @@ static class MainScene
         add<ProductManager>(products);
         item<ProductStandardBoost>(products, "DoubleRewards", "m_widget_id", res("Widgets/ProductDoubleRewards"), "m_display_name", "Double Rewards",
             "m_sort_weight", 1, "m_price", new PlayerResourceChangeData(PlayerResourceType.CurrencyPremium, 20), "m_boost_type", BoostType.ResourceMultiplier);
+        item<ProductStandardBoost>(products, "MagnetClaw", "m_widget_id", res("Widgets/ProductMagnetClaw"), "m_display_name", "Magnet Claw",
+            "m_sort_weight", 2, "m_boost_type", BoostType.MagnetClaw);
+        item<ProductStandardBoost>(products, "FastRope", "m_widget_id", res("Widgets/ProductFastRope"), "m_display_name", "Fast Rope",
+            "m_sort_weight", 3, "m_boost_type", BoostType.FastRope);
         item<ProductStandardCurrencyLimited>(products, "BagOfCoins", "m_widget_id", res("Widgets/ProductBagOfCoins"), "m_display_name", "Bag of Coins",
             "m_sort_weight", 1, "m_price", new PlayerResourceChangeData(PlayerResourceType.CurrencyPremium, 10),
             "m_variant", ProductStandardCurrencyLimited.Variant.One, "m_collection_base_amount", 100, "m_round_multiple", 5);
@@ -212,6 +224,9 @@ static class MainScene
         GameObject missions = root("MissionManager");
         GameObject first = child(missions, "FirstMission");
         add<LinearMissionGenerator>(first, "m_unique_generator_id", "FirstMission", "m_mission_assistance_grab_threshold", 5, "m_mission_assistance_spawn_max", 1);
+        // from level 2, and it sets a cupcake in the machine
+        add<GameConditionPlayerLevel>(first, "m_compare_type", CompareType.GreaterThanEqual, "m_level", 2);
+        add<MissionGenerationActionSpawnLoot>(first, "m_action", set(new GameActionSpawnLoot(), "m_loot_id", "ArcadeCupcake"));
         objective(first, "FirstMissionGrab", 3);
         item<RewardGeneratorResourceScalingComponent>(first, "FirstMissionReward", "m_generator", scaling("FirstMissionReward", PlayerResourceType.CurrencyPrimary, 20));
         add<MissionManager>(missions, "m_slots", new[] { set(new MissionSlot(), "m_unlock_level", 2), set(new MissionSlot(), "m_unlock_level", 4) },
@@ -223,19 +238,39 @@ static class MainScene
         item<ClawBonusPlayerResourceRandom>(bonuses, "LuckyLoot", "m_utility", 1, "m_proc_chance", new object[] { 0.1f, 0.2f, 0.3f, 0.4f }, "m_resource_rolls_base", 1,
             "m_resource_rolls_multiplier_min", 0.5f, "m_resource_rolls_multiplier_max", 1, "m_proc_data", new[] {
             make(typeof(ClawBonusPlayerResourceRandom), "PlayerResourceProc", "m_player_resource_type", PlayerResourceType.XP, "m_weight", 1, "m_value", 10) });
+        item<ClawBonusPower>(bonuses, "Tornado", "m_utility", 1, "m_proc_chance", new object[] { 0.05f, 0.1f, 0.15f, 0.2f }, "m_bonus_type", ClawBonusType.PowerTornado,
+            "m_power_type", PowerType.Tornado, "m_delay", 0.5f);
         add<BonusManager>(bonuses, "m_facebook_friend_bonuses",
             new[] { set(new FacebookFriendBonus(), "m_friends_per_tier", 5, "m_currency_limited_bonus_percent_per_tier", 0.1f) });
         GameObject inventory = root("ClawInventory");
         item<ClawNameGeneratorSimple>(inventory, "Grabber", "m_id", "Grabber", "m_name", "Grabber", "m_weight", 1);
+        item<ClawNameGeneratorSingleVariant>(inventory, "Snatcher", "m_id", "Snatcher", "m_name", "{0} Snatcher", "m_variants", new object[] { "Swift", "Lucky" }, "m_weight", 1);
+        item<ClawNameGeneratorDoubleVariant>(inventory, "Claw", "m_id", "Claw", "m_name", "{0} {1} Claw", "m_variant_primary", new object[] { "Golden", "Silver" },
+            "m_variants_secondary", new object[] { "Candy", "Thunder" }, "m_weight", 1);
         add<ClawInventory>(inventory, "m_default_claw", set(new ClawSaveData(), "m_resource_definition_id", "ClawBasic",
             "m_display_name", "Basic Claw", "m_attributes", new[] { new ClawAttribute(ClawBonusType.PlayerResourceRandom) { PointLimit = 3 } }));
         add<SocialManager>(root("SocialManager"), "m_facebook_login_reward", new PlayerResourceChangeData(PlayerResourceType.CurrencyPremium, 10),
             "m_share_claw_max_level", 5, "m_share_level_up", 5);
         add<AdManager>(root("AdManager"), "m_idle_interstitial_threshold_seconds", 120, "m_game_start_interstitial_delay_seconds", 5);
+        // the sounds: a source for the music (it loops) and one to start with for looping and for other sounds; an item for every sound the
+        // game plays (the music a minute long, the rest a second), and each prize's own sound
         GameObject sound = root("SoundManager");
-        add<SoundManager>(sound, "m_music_source", child(sound, "Music").AddComponent<AudioSource>(), "m_node_audio_sources_looping", child(sound, "Looping"),
-            "m_node_audio_sources_standard", child(sound, "Standard"), "m_music_fade_in_duration", 1, "m_music_fade_out_duration", 1, "m_music_ducked_modifier", 0.3f,
-            "m_music_ducking_duration", 0.5f, "m_music_lifting_duration", 0.5f);
+        AudioSource music = child(sound, "Music").AddComponent<AudioSource>();
+        music.loop = true;
+        AnimationCurve linear = new AnimationCurve(new Keyframe(0, 0, 1, 1), new Keyframe(1, 1, 1, 1));
+        add<SoundManager>(sound, "m_music_source", music, "m_node_audio_sources_looping", item<AudioSource>(sound, "Looping").gameObject,
+            "m_node_audio_sources_standard", item<AudioSource>(sound, "Standard").gameObject, "m_music_fade_in_curve", linear, "m_music_fade_in_duration", 1,
+            "m_music_fade_out_curve", linear, "m_music_fade_out_duration", 1, "m_music_ducked_modifier", 0.3f, "m_music_ducking_curve", linear,
+            "m_music_ducking_duration", 0.5f, "m_music_lifting_curve", linear, "m_music_lifting_duration", 0.5f);
+        foreach (SoundType type in Array.FindAll((SoundType[])Enum.GetValues(typeof(SoundType)), x => x != SoundType.None))
+        {
+            item<SoundItemNormal>(sound, type.ToString(), "m_sound", type, "m_audio_clip", new AudioClip { name = type.ToString(), length = type == SoundType.MusicNewnessSticker ? 60 : 1 });
+        }
+        foreach (string id in new[] { "ArcadeCupcake", "ArcadeDonut", "ArcadeLollipop" })
+        {
+            item<SoundItemPrize>(sound, id, "m_prize_unique_id", id, "m_resource_id", res("Sounds/" + id));
+            Resources.Register("Sounds/" + id, new AudioClip { name = id, length = 1 });
+        }
         add<GameMetrics>(root("GameMetrics"));
         GameObject notifications = root("GameNotificationManager");
         add<GameNotificationManager>(notifications, "m_blackout_period_start_hour", 22, "m_blackout_period_end_hour", 8);
@@ -247,6 +282,9 @@ static class MainScene
             "m_alert_body_text", "Your daily reward is ready to collect!");
         item<GameNotificationCollectCurrencyLimited>(notifications, "CollectCurrencyLimited", "m_alert_title_text", "Prize Claw 2",
             "m_alert_body_text", "Your free coins are ready to collect!");
+        item<GameNotificationSale>(notifications, "Sale", "m_alert_title_text", "Prize Claw 2", "m_alert_body_text", "Gems are on sale!", "m_fire_time_weekday_hour", 18,
+            "m_fire_time_weekend_hour", 12, "m_fire_time_data", new[] { make(typeof(GameNotificationSale), "SaleNotificationFireTimeData", "m_days", 1, "m_weight", 1,
+            "m_weekend_weight_multiplier", 2) });
         add<SaleManager>(root("SaleManager"));
         add<PrizeWheelLogic>(root("PrizeWheelLogic"), "m_currency_limited_multiple", 5, "m_currency_limited_min_reward", 10,
             "m_currency_limited_modifier_00", 1, "m_currency_limited_modifier_01", 0.5f, "m_currency_limited_modifier_02", 0.25f);
@@ -332,7 +370,7 @@ static class MainScene
         return screen;
     }
 
-    // The prize lines of a machine: a scroll view with a large widget for each line, and a toggle button for each below.
+    // The prize lines of a machine: a scroll view with a large widget for each line (its prizes' slots), and a toggle button for each below.
     static GameObject screen_prize_lines()
     {
         GameObject screen = new GameObject("ScreenPrizeLines");
@@ -344,16 +382,35 @@ static class MainScene
         GameObject grid = child(view, "Grid");
         grid.AddComponent<UIGrid>().cellWidth = 600;
         GameObject widget = child(grid, "PrizeLine0");
-        GameObject ranks = child(widget, "BonusLevel");
+        add<WidgetPrizeLineLarge>(widget, "m_title", new object[] { label(child(widget, "Title"), "Label") }, "m_description", label(widget, "Description"),
+            "m_widget_bonus_level", bonus_level(widget));
+        for (int i = 0; i < 3; i++)
+        {
+            prize_slot(widget, "Prize" + i);
+        }
+        Resources.FillBlank(screen);
+        return screen;
+    }
+
+    // A line's bonus level: a rank sprite with its number for each level reached.
+    static WidgetBonusLevel bonus_level(GameObject parent)
+    {
+        GameObject ranks = child(parent, "BonusLevel");
         for (int i = 0; i < 3; i++)
         {
             label(item<UISprite>(ranks, "Rank" + i).gameObject, "Label");
         }
         ranks.AddComponent<UIGrid>();
-        add<WidgetPrizeLineLarge>(widget, "m_title", new object[] { label(child(widget, "Title"), "Label") }, "m_description", label(widget, "Description"),
-            "m_widget_bonus_level", ranks.AddComponent<WidgetBonusLevel>());
-        Resources.FillBlank(screen);
-        return screen;
+        return ranks.AddComponent<WidgetBonusLevel>();
+    }
+
+    // A prize's info: its name (or its exchange for tickets), its count and rarity.
+    static GameObject popup_prize_info()
+    {
+        GameObject popup = new GameObject("PopupPrizeInfo");
+        add<PopupPrizeInfo>(popup, "m_rarity", rarity(popup), "m_title", label(popup, "Title"), "m_count", label(popup, "Count"));
+        Resources.FillBlank(popup);
+        return popup;
     }
 
     // A yes/no question: its title and message, shown until answered (or 10 s), dismissed on either answer.
@@ -436,16 +493,20 @@ static class MainScene
         add<ScreenClaws>(screen, "m_scroll_view", view.AddComponent<UIScrollView>(), "m_display_upgrade", upgrade, "m_label_claw_name", label(screen, "Name"),
             "m_label_claw_level", label(screen, "Level"), "m_label_upgrade_cost", label(upgrade, "Cost"));
         item<WidgetClawDisplay>(screen, "ClawDisplay", "m_claw_scale", 1);
-        object theme = set(RuntimeHelpers.GetUninitializedObject(typeof(WidgetClawAttribute.VisualTheme)), "m_claw_bonus_type", ClawBonusType.PlayerResourceRandom,
-            "m_icon_name", "LuckyLoot");
+        object[] themes = { attribute_theme(ClawBonusType.PlayerResourceRandom, "LuckyLoot"), attribute_theme(ClawBonusType.PowerTornado, "Tornado") };
         for (int i = 0; i < 3; i++)
         {
             GameObject widget = child(screen, "Attribute" + i);
-            add<WidgetClawAttribute>(widget, "m_themes", new[] { theme }, "m_impact_tween", item<TweenScale>(widget, "Impact"), "m_speed_refresh", 1, "m_speed_upgrade", 1);
+            add<WidgetClawAttribute>(widget, "m_themes", themes, "m_impact_tween", item<TweenScale>(widget, "Impact"), "m_speed_refresh", 1, "m_speed_upgrade", 1);
             item<ParticleSystem>(widget, "Particles");
         }
         Resources.FillBlank(screen);
         return screen;
+    }
+
+    static object attribute_theme(ClawBonusType type, string icon)
+    {
+        return set(RuntimeHelpers.GetUninitializedObject(typeof(WidgetClawAttribute.VisualTheme)), "m_claw_bonus_type", type, "m_icon_name", icon);
     }
 
     // A message popup (title and text) that stays the given seconds unless answered.
@@ -544,7 +605,8 @@ static class MainScene
         item<SphereCollider>(jackpot, "Dismiss").gameObject.AddComponent<UIEventTrigger>();
         add<ScreenPrizeWheel>(screen, "m_wheel_transform", wheel.transform, "m_info_large", prize_wheel_info(screen, "InfoLarge"), "m_info_small",
             prize_wheel_info(screen, "InfoSmall"), "m_choreography_zoom_in", choreography(screen, "ZoomIn"), "m_choreography_zoom_out", choreography(screen, "ZoomOut"),
-            "m_jackpot", add<WidgetJackpot>(jackpot, "m_trigger_dismiss", jackpot.GetComponentInChildren<UIEventTrigger>(), "m_tweens_show", new object[] { jackpot.AddComponent<TweenScale>() }),
+            "m_jackpot", add<WidgetJackpot>(jackpot, "m_trigger_dismiss", jackpot.GetComponentInChildren<UIEventTrigger>(), "m_tweens_show", new object[] { jackpot.AddComponent<TweenScale>() },
+            "m_label_frame_delta", 0.1f),
             "m_layouts", new object[] { null, null, arcade }, "m_popup_wait", 1, "m_max_rotations", 2, "m_default_speed", 600, "m_min_delta", 1, "m_angle_requirement", 90, "m_friction_wind_down", 100);
         Resources.FillBlank(screen);
         return screen;
@@ -634,6 +696,12 @@ static class MainScene
             "m_active_value", active, "m_inactive_value", inactive), fields);
     }
 
+    // An offer of a boost for gems in the machine, for a minute.
+    static BoostOffer boost_offer(BoostType type)
+    {
+        return set(new BoostOffer(), "m_boost_type", type, "m_utility", 1, "m_utility_min", 0.2f, "m_utility_step_accept", 0.1f, "m_utility_step_view", 0.05f, "m_duration", 60);
+    }
+
     static RewardGeneratorResourceScaling scaling(string id, PlayerResourceType type, int base_value)
     {
         return set(new RewardGeneratorResourceScaling(), "m_unique_id", id, "m_utility", 1, "m_type", type, "m_base_value", base_value,
@@ -647,10 +715,14 @@ static class MainScene
             "m_value_range", 0.2f, "m_ceiling_multiple", 1));
     }
 
+    // Repeatable missions paid in coins: any loot, or loot of the Arcade's sweets (for a second slot while the first collects any loot).
     static RepeatableMissionGenerator repeatable(GameObject manager, string id)
     {
         GameObject go = child(manager, id);
         objective(go, id + "Grab", 5);
+        item<ObjectiveGeneratorAnyLootFromPrizeLineComponent>(go, id + "Sweets", "m_generator", set(new ObjectiveGeneratorAnyLootFromPrizeLine(), "m_unique_id", id + "Sweets",
+            "m_utility", 1, "m_base_skip_cost", new PlayerResourceChangeData(PlayerResourceType.CurrencyPremium, 5), "m_amount", 3, "m_machine_type", MachineType.Arcade,
+            "m_prize_line_type", PrizeLineType.LineA));
         item<RewardGeneratorResourceScalingComponent>(go, id + "Reward", "m_generator", scaling(id + "Reward", PlayerResourceType.CurrencyLimited, 10));
         return add<RepeatableMissionGenerator>(go, "m_unique_generator_id", id);
     }
@@ -707,35 +779,51 @@ static class MainScene
         return add<T>(go, "m_tweens", new object[] { go.AddComponent<TweenPosition>() }, "m_wait_duration", 3);
     }
 
-    // A mission slot's toast (it shifts itself in): the objective's progress in words, its badge and progress tweens.
+    // A mission slot's toast (it shifts itself in): the objective's progress in words, its badge and progress tweens, and
+    // beside them the progress step per player level that shows the progress (awake before the toast hides itself).
     static void toast_mission(GameObject toaster, string name)
     {
         GameObject toast = child(toaster, name);
+        IndexBasedFloat delta = add<IndexBasedFloat>(toast, "m_manual_definitions", new[] { make(typeof(IndexBasedFloat), "DefinitionManual", "m_index", 1, "m_value", 0.2f) },
+            "m_multiplier_definitions", new[] { make(typeof(IndexBasedFloat), "DefinitionMultiplier", "m_start", 2, "m_end", 50, "m_multiplier", 1) });
         add<ToastMission>(toast, "m_widget_shifting_toast", toast.AddComponent<WidgetShifting>(), "m_tween_badge", item<TweenScale>(toast, "Badge"), "m_tween_progress", item<TweenScale>(toast, "Progress"),
-            "m_label_progress", label(toast, "Label"), "m_progress_duration", 1, "m_fill_speed", 1);
+            "m_label_progress", label(toast, "Label"), "m_progress_duration", 1, "m_fill_speed", 1, "m_progress_delta", delta);
     }
 
-    // The prize line toast's widget: a slot for each prize of the line, and a completion flyoff (a template, inactive) from each slot.
+    // The prize line toast's widget: a slot for each prize of the line, a completion flyoff (a template, inactive) from each slot,
+    // and the max level badge that pops in with its tween.
     static void prize_line_widget(ToastPrizeLine toast)
     {
         GameObject line = child(toast.gameObject, "m_widget_prize_line"), complete = child(line, "Complete");
         for (int i = 0; i < 3; i++)
         {
-            GameObject slot = child(line, "Prize" + i), flyoff = child(complete, "Flyoff" + i);
-            GameObject rarity = child(slot, "Rarity"), stars = child(rarity, "Stars");
-            stars.AddComponent<UIGrid>();
-            for (int j = 0; j < 5; j++)
-            {
-                item<UISprite>(stars, "Star" + j);
-            }
-            add<WidgetPrize>(slot, "m_name_label", label(slot, "Name"), "m_count_label", label(slot, "Count"), "m_countdown_interval", 0.1f,
-                "m_rarity", add<WidgetRarity>(rarity, "m_cell_widths", new object[] { 0, 40, 40, 40, 40, 40 }));
+            prize_slot(line, "Prize" + i);
+            GameObject flyoff = child(complete, "Flyoff" + i);
             set(flyoff.AddComponent<Choreography>(), "m_bezier", item<BezierPath>(flyoff, "Path", "m_points", new object[] { Vector3.zero, Vector3.up, Vector3.one },
                 "m_duration", 0.5f));
             flyoff.SetActive(false);
         }
         set(toast, "m_widget_prize_line", add<WidgetPrizeLine>(line, "m_complete_choreography", complete, "m_complete_glow_land", item<TweenScale>(line, "GlowLand"),
-            "m_complete_glow_level", item<TweenScale>(line, "GlowLevel")));
+            "m_complete_glow_level", item<TweenScale>(line, "GlowLevel"), "m_max_level", item<TweenScale>(line, "MaxLevel").gameObject.AddComponent<UISprite>()));
+    }
+
+    // A prize's slot: its name, count and rarity.
+    static void prize_slot(GameObject parent, string name)
+    {
+        GameObject slot = child(parent, name);
+        add<WidgetPrize>(slot, "m_name_label", label(slot, "Name"), "m_count_label", label(slot, "Count"), "m_countdown_interval", 0.1f, "m_rarity", rarity(slot));
+    }
+
+    // A rarity: a star for each step of rarity, in a grid as wide as the rarity needs.
+    static WidgetRarity rarity(GameObject parent)
+    {
+        GameObject rarity = child(parent, "Rarity"), stars = child(rarity, "Stars");
+        stars.AddComponent<UIGrid>();
+        for (int j = 0; j < 5; j++)
+        {
+            item<UISprite>(stars, "Star" + j);
+        }
+        return add<WidgetRarity>(rarity, "m_cell_widths", new object[] { 0, 40, 40, 40, 40, 40 });
     }
 
     static object[] alert(GameObject hud, string name)
@@ -838,14 +926,14 @@ static class MainScene
         return go;
     }
 
-    // The tornado the power sets loose (an asset): a trigger capsule that pulls in the objects it touches.
+    // The tornado the power sets loose (an asset): a trigger capsule that pulls in the objects it touches, hardest at its centre.
     static GameObject tornado()
     {
         bool building = PlayerLoop.BuildingAssets;
         PlayerLoop.BuildingAssets = true;
         GameObject go = new GameObject("Tornado");
         set(collider<CapsuleCollider>(go, Vector3.zero, 0.5f, true), "m_height", 2f);
-        add<EffectTornado>(go);
+        add<EffectTornado>(go, "m_force_curve", new AnimationCurve(new Keyframe(0, 1, -1, -1), new Keyframe(1, 0, -1, -1)));
         PlayerLoop.BuildingAssets = building;
         return go;
     }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Xunit;
 
 // Boosts: at level 6 the boost offer toast comes up in the machine; its popup sells the boost for gems, the HUD's boost
-// widget counts its time down and the boost expires.
+// widget counts its time down and the boost expires; a boost near its end is offered again.
 public class JobBoostsTests
 {
     [Fact]
@@ -17,6 +17,19 @@ public class JobBoostsTests
         Assert.Equal(new[] { "10" }, HostRun.labels(output, "PopupBoostOffer/m_price"));
         Assert.Equal(new[] { "15", "5", "5" }, HostRun.labels(output, "HUDTop/Gems/Amount"));
         Assert.Equal(new[] { "0:00", "0:57", "0:00" }, HostRun.labels(output, "HUDBottom/BoostResourceMultiplier/m_timer"));
+    }
+
+    [Fact]
+    public void A_magnet_grab_lets_the_claw_go_on_and_as_the_magnet_nears_its_end_it_is_offered_again()
+    {
+        string output = HostRun.Play(HostRun.INTO_THE_MACHINE_PAST_THE_LOGIN_REWARD + ";click WidgetDebug on_debug_click;pick Boosts...;pick Magnet Claw...;pick Activate;"
+            + "click WidgetDebug on_debug_click;click HUDBottom on_grab_click;wait 15;click HUDBottom on_grab_click;wait 1;dump;wait 38;click ToastBoostOffer on_click;wait 2;dump",
+            SavedGame.player_past_every_tutorial(10));
+
+        // the second grab starts (its coins paid): the claw is free again
+        Assert.DoesNotContain(" at BoostMagnetClaw", output);
+        Assert.Equal(new[] { "30", "30" }, HostRun.labels(output, "HUDTop/Coins/Amount"));
+        Assert.Equal(new[] { "Magnet Claw" }, HostRun.labels(output, "PopupBoostOffer/Title"));
     }
 
     [Fact]

@@ -26,6 +26,7 @@ public class JobClawPlayTests
         Assert.Equal("Cupcake", HostRun.label(d[2], "ToastPrizeLine/m_widget_prize_line/Prize0/Name"));
         Assert.Null(HostRun.label(d[2], "ToastPrizeLine/m_widget_prize_line/Prize0/Count"));
         Assert.Equal("0/1", HostRun.label(d[2], "ToastPrizeLine/m_widget_prize_line/Prize1/Count"));
+        Assert.Contains("audio Standard \"ArcadeCupcake\"", d[1]);
     }
 
     [Fact]
@@ -109,13 +110,35 @@ public class JobClawPlayTests
     public void Completing_the_line_trades_the_prizes_in_and_raises_its_bonus_level_as_far_as_the_counts_reach()
     {
         // holding 3 donuts, 3 lollipops and 2 cupcakes, a third cupcake reaches levels 1 (one of each) and 2 (two of each)
-        string output = HostRun.Play(TO_THE_ARCADE + GUARANTEE + "click HUDBottom on_grab_click;wait 14;dump;key Escape;wait 1;click ToastPrizeLine on_click;wait 2;dump",
-            holding("ArcadeCupcake", 2, "ArcadeDonut", 3, "ArcadeLollipop", 3));
+        string output = HostRun.Play(TO_THE_ARCADE + GUARANTEE + "click HUDBottom on_grab_click;wait 14;dump;key Escape;wait 1;click ToastPrizeLine on_click;wait 2;dump;"
+            + "click WidgetPrize on_slot_click 4;wait 1;dump", holding("ArcadeCupcake", 2, "ArcadeDonut", 3, "ArcadeLollipop", 3));
         string[] d = HostRun.dumps(output);
 
         Assert.Equal("2", HostRun.label(d[0], "ToastPrizeLine/m_widget_prize_line/m_level"));
         Assert.Equal("0/3", HostRun.label(d[0], "ToastPrizeLine/m_widget_prize_line/Prize0/Count"));
         Assert.Equal("0/3", HostRun.label(d[0], "ToastPrizeLine/m_widget_prize_line/Prize2/Count"));
         Assert.Equal("2", HostRun.label(d[1], "PrizeLine0/BonusLevel/Rank1/Label"));
+        // the screen's donut slot (after the toast's three) opens its info: the donuts all traded in, two stars
+        Assert.Equal("Donut", HostRun.label(d[2], "PopupPrizeInfo/Title"));
+        Assert.Contains("PopupPrizeInfo/Rarity/Stars/Star1", d[2]);
+        Assert.DoesNotContain("PopupPrizeInfo/Rarity/Stars/Star2", d[2]);
+    }
+
+    [Fact]
+    public void A_grab_that_levels_up_or_completes_the_machines_last_line_plays_out()
+    {
+        // the level-up starts the first mission during the cupcake's acquisition, which still lands it on the toast
+        string dir = SavedGame.player_past_the_wheel();
+        SavedGame.edit(dir, "Player::LevelProgress", 0.9f);
+        string levelled = HostRun.Play(TO_THE_ARCADE + GUARANTEE + "click HUDBottom on_grab_click;wait 9;dump", dir);
+        Assert.Equal("2", HostRun.label(levelled, "HUDTop/Level/Level"));
+        Assert.Equal("Cupcake", HostRun.label(levelled, "ToastPrizeLine/m_widget_prize_line/Prize0/Name"));
+
+        // a cupcake short of the last level: the line maxes out and its badge pops in
+        dir = holding("ArcadeCupcake", 12, "ArcadeDonut", 13, "ArcadeLollipop", 13);
+        SavedGame.edit(dir, "Machine[2]::PrizeLine[1]::Level", 5);
+        string complete = HostRun.Play(TO_THE_ARCADE + GUARANTEE + "click HUDBottom on_grab_click;wait 14;dump", dir);
+        Assert.Equal("6", HostRun.label(complete, "ToastPrizeLine/m_widget_prize_line/m_level"));
+        Assert.DoesNotContain(" at WidgetPrizeLine", complete);
     }
 }

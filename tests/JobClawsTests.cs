@@ -20,7 +20,7 @@ public class JobClawsTests
         Assert.Contains("ScreenClaws/Name \"Basic Claw\"", dumps[0]);
         Assert.Contains("ScreenClaws/Level \"Level 1 / 3\"", dumps[0]);
         Assert.Contains("Tickets/Amount \"80\"", dumps[0]);
-        int price = int.Parse(Regex.Match(dumps[1], "Sell Grabber for (\\d+) Tickets\\?").Groups[1].Value);
+        int price = int.Parse(Regex.Match(dumps[1], "Sell Silver Thunder Claw for (\\d+) Tickets\\?").Groups[1].Value);
         Assert.True(price > 0);
         Assert.Contains("ScreenClaws/Name \"Basic Claw\"", dumps[2]);
         Assert.Contains("Tickets/Amount \"" + (80 + price) + "\"", dumps[2]);
@@ -43,8 +43,11 @@ public class JobClawsTests
         string output = HostRun.Play(OPEN + ";click ScreenClaws on_right_press;wait 1;click ScreenClaws on_right_release;wait 2;key Escape;wait 20;" +
             "click HUDBottom on_claws_click;wait 3;dump", dir);
 
-        Assert.Contains("ScreenClaws/Name \"Grabber\"", output);
-        Assert.Contains("ScreenClaws/Name \"Grabber\"", HostRun.Play(HostRun.INTO_THE_MACHINE_PAST_THE_LOGIN_REWARD + ";click HUDBottom on_claws_click;wait 3;dump", dir));
+        Assert.Contains("ScreenClaws/Name \"Silver Thunder Claw\"", output);
+        // its bonus, the tornado power, goes off on its first grab
+        string next = HostRun.Play(HostRun.INTO_THE_MACHINE_PAST_THE_LOGIN_REWARD + ";click HUDBottom on_grab_click;wait 4;dump;click HUDBottom on_claws_click;wait 3;dump", dir);
+        Assert.Contains("audio Looping \"Tornado\"", next);
+        Assert.Contains("ScreenClaws/Name \"Silver Thunder Claw\"", next);
     }
 
     [Fact]

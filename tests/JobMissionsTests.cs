@@ -14,6 +14,8 @@ public class JobMissionsTests
 
         Assert.Contains("PopupMissions/Mission0/Description \"Collect Any 6 Items\"", output.Substring(0, skip));
         Assert.Contains("PopupMissions/Mission0/SkipCost \"5\"", output.Substring(0, skip));
+        // the second slot's mission, of another kind than the first's
+        Assert.Contains("PopupMissions/Mission1/Description \"Collect 3 Sweets\"", output.Substring(0, skip));
         string after = output.Substring(skip);
         Assert.Contains("Gems/Amount \"10\"", after);
         Assert.Matches("Tickets/Amount \"(30|35)\"", after);

@@ -10,12 +10,13 @@ public class JobSettingsTests
         string dir = SavedGame.player();
         string first = HostRun.Play("wait 8;click HUDTop on_settings_click;wait 1;dump;click PopupSettings on_music_click;click PopupSettings on_sfx_click;" +
             "click PopupSettings on_notifications_click;wait 1", dir);
-        string second = HostRun.Play("wait 8", dir);
+        string second = HostRun.Play("wait 8;click WidgetMachine on_play_click;wait 8;dump", dir);
 
         Assert.Contains("PopupSettings/m_label_version_number \"Version: 2.0.0\"", first);
         Assert.Contains("Local notifications disabled", first);
         Assert.Contains("Local notifications disabled", second);
         Assert.DoesNotContain("Local notifications enabled", second);
+        Assert.Contains("audio Music \"MusicNewnessSticker\" muted", second);
         Assert.True(SavedGame.get_bool(dir, "SoundManager::MuteMusic"));
         Assert.True(SavedGame.get_bool(dir, "SoundManager::MuteSFX"));
     }

@@ -34,6 +34,7 @@ public class JobShopTests
         string[] dumps = HostRun.dumps(output);
 
         Assert.Equal("9:52", HostRun.label(dumps[0], "PopupSaleCurrencyPremium/m_label_timer"));
+        Assert.Contains("Local notification scheduled: Sale at", output);
         Assert.Contains("Gems0/m_label_amount \"75 Gems\"", dumps[1]);
         Assert.Contains("Gems0/m_label_price \"$0.99\"", dumps[1]);
         Assert.Contains("Gems0/Sale \"50%", dumps[1]);

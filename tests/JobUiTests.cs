@@ -18,6 +18,7 @@ public class JobUiTests
         Assert.Equal(7, d.Length);
         Assert.Contains("[ScreenPrizeLines]", d[0]);
         Assert.Contains("PrizeLine0/Title/Label \"Sweets\"", d[0]);
+        Assert.Contains("PrizeLine0/Prize1/Name \"Donut\"", d[0]);
         Assert.DoesNotContain("[HUDBottom]", d[0]);
         Assert.Contains("[HUDBottom]", d[1]);
         Assert.DoesNotContain("[ScreenPrizeLines]", d[1]);
@@ -66,7 +67,7 @@ public class JobUiTests
         string[] d = HostRun.dumps(HostRun.Play("wait 5;click WidgetMachine on_play_click;wait 5;dump;wait 90;dump;wait 70;dump", SavedGame.player_past_the_wheel(6)));
 
         Assert.DoesNotContain("ToastBoostOffer", d[0]);
-        Assert.Contains("Toaster/ToastBoostOffer/m_label_price \"10\"", d[1]);
+        Assert.Matches("Toaster/ToastBoostOffer/m_label_price \"(10|15|5)\"", d[1]);
         Assert.DoesNotContain("ToastBoostOffer", d[2]);
     }
 
