@@ -801,7 +801,7 @@ static class MainScene
     static void toast_mission(GameObject toaster, string name)
     {
         GameObject toast = child(toaster, name);
-        IndexBasedFloat delta = add<IndexBasedFloat>(toast, "m_manual_definitions", new[] { make(typeof(IndexBasedFloat), "DefinitionManual", "m_index", 1, "m_value", 0.2f) },
+        IndexBasedFloat delta = add<IndexBasedFloat>(toast, "m_manual_definitions", new[] { make(typeof(IndexBasedFloat), "DefinitionManual", "m_index", 1, "m_value", 0.1f) },
             "m_multiplier_definitions", new[] { make(typeof(IndexBasedFloat), "DefinitionMultiplier", "m_start", 2, "m_end", 50, "m_multiplier", 1) });
         add<ToastMission>(toast, "m_widget_shifting_toast", toast.AddComponent<WidgetShifting>(), "m_tween_badge", item<TweenScale>(toast, "Badge"), "m_tween_progress", item<TweenScale>(toast, "Progress"),
             "m_label_progress", label(toast, "Label"), "m_progress_duration", 1, "m_fill_speed", 1, "m_progress_delta", delta);

@@ -24,9 +24,11 @@ public class JobBoostsTests
     [Fact]
     public void A_magnet_grab_lets_the_claw_go_on_and_as_the_magnet_nears_its_end_it_is_offered_again()
     {
+        // the cross promotion, which takes an offer's turn past its unlock level, was shown lately
+        string dir = SavedGame.player_past_every_tutorial(10);
+        SavedGame.edit(dir, "BoostManager::CrossPromoShown", DateTime.Now);
         string output = HostRun.Play(HostRun.INTO_THE_MACHINE_PAST_THE_LOGIN_REWARD + ";click WidgetDebug on_debug_click;pick Boosts...;pick Magnet Claw...;pick Activate;"
-            + "click WidgetDebug on_debug_click;click HUDBottom on_grab_click;wait 15;click HUDBottom on_grab_click;wait 1;dump;wait 38;click ToastBoostOffer on_click;wait 2;dump",
-            SavedGame.player_past_every_tutorial(10));
+            + "click WidgetDebug on_debug_click;click HUDBottom on_grab_click;wait 15;click HUDBottom on_grab_click;wait 1;dump;wait 38;click ToastBoostOffer on_click;wait 2;dump", dir);
 
         // the second grab starts (its coins paid): the claw is free again
         Assert.DoesNotContain(" at BoostMagnetClaw", output);

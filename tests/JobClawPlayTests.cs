@@ -15,21 +15,22 @@ public class JobClawPlayTests
     public void The_first_grab_carries_the_prize_under_the_claw_to_the_bin_and_flies_its_rewards_home()
     {
         // the grab tutorial centres the claw on the closest prize (the cupcake) and its tap guarantees the grab
-        string output = HostRun.Play(TO_THE_ARCADE + "dump;click TutorialHUDBottomGrab00 dismiss;wait 8;dump;wait 5;dump");
+        string output = HostRun.Play(TO_THE_ARCADE + "dump;click TutorialHUDBottomGrab00 dismiss;wait 7;dump;wait 1;dump;wait 5;dump");
         string[] d = HostRun.dumps(output);
 
         Assert.Contains("[TutorialHUDBottomGrab00]", d[0]);
-        Assert.Equal("5 XP", HostRun.label(d[1], "FlyoffTextUp(Clone)/m_label"));
-        Assert.Contains("Flyoffs/World/FlyoffPrizeLineXP", d[1]);
-        Assert.Equal("45", HostRun.label(d[2], "HUDTop/Coins/Amount"));
-        // 10 XP of the claw's first bonus and 5 XP of the cupcake in the bin
-        Assert.Equal("15", HostRun.label(d[2], "HUDTop/Level/Amount"));
-        // the cupcake's slot is ticked (its count gives way to the tick), the donut's still counts
-        Assert.Equal("Cupcake", HostRun.label(d[2], "ToastPrizeLine/m_widget_prize_line/Prize0/Name"));
-        Assert.Null(HostRun.label(d[2], "ToastPrizeLine/m_widget_prize_line/Prize0/Count"));
-        Assert.Equal("0/1", HostRun.label(d[2], "ToastPrizeLine/m_widget_prize_line/Prize1/Count"));
-        Assert.Contains("Metrics: [Info3] Resources/Coins/Spent: 5 {\"Source\":\"GrabPress\"}", output);
+        // the cupcake is heard as it lands in the bin
         Assert.Contains("audio Standard \"ArcadeCupcake\"", d[1]);
+        Assert.Equal("5 XP", HostRun.label(d[2], "FlyoffTextUp(Clone)/m_label"));
+        Assert.Contains("Flyoffs/World/FlyoffPrizeLineXP", d[2]);
+        Assert.Equal("45", HostRun.label(d[3], "HUDTop/Coins/Amount"));
+        // 10 XP of the claw's first bonus and 5 XP of the cupcake in the bin
+        Assert.Equal("15", HostRun.label(d[3], "HUDTop/Level/Amount"));
+        // the cupcake's slot is ticked (its count gives way to the tick), the donut's still counts
+        Assert.Equal("Cupcake", HostRun.label(d[3], "ToastPrizeLine/m_widget_prize_line/Prize0/Name"));
+        Assert.Null(HostRun.label(d[3], "ToastPrizeLine/m_widget_prize_line/Prize0/Count"));
+        Assert.Equal("0/1", HostRun.label(d[3], "ToastPrizeLine/m_widget_prize_line/Prize1/Count"));
+        Assert.Contains("Metrics: [Info3] Resources/Coins/Spent: 5 {\"Source\":\"GrabPress\"}", output);
     }
 
     [Fact]
