@@ -53,19 +53,20 @@ static class MainScene
         GameObject camera = root("Main Camera");
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
+        // the game's script execution order starts TutorialManager before Main
+        GameObject ui = ui_root("UI Root");
+        add<TutorialManager>(ui, "m_tutorials_root", child(ui, "Tutorials").transform, "m_light_intensity_rate", 1,
+            "m_light_intensity_max", 1, "m_default_target_duration", 2);
         add<Main>(root("Main"));
         add<ResourceManager>(root("ResourceManager"));
         add<InputHandler>(root("InputHandler"));
 
-        GameObject ui = ui_root("UI Root");
         GameObject loading = child(ui, "Loading");
         add<UIManager>(ui, "m_hud_root", child(ui, "HUD").transform, "m_loading", loading, "m_loading_label", label(loading, "Label"));
         add<ScreenManager>(ui, "m_screens_root", child(ui, "Screens").transform);
         GameObject fade = child(ui, "FadeBackground");
         add<PopupManager>(ui, "m_popups_root", child(ui, "Popups").transform, "m_web_redirect_timeout", 10,
             "m_tween_fade_background_show", fade.AddComponent<TweenAlpha>(), "m_tween_fade_background_dismiss", fade.AddComponent<TweenAlpha>());
-        add<TutorialManager>(ui, "m_tutorials_root", child(ui, "Tutorials").transform, "m_light_intensity_rate", 1,
-            "m_light_intensity_max", 1, "m_default_target_duration", 2);
         GameObject flyoffs = child(ui, "Flyoffs");
         add<FlyoffManager>(ui, "m_panel_transform_popups", child(flyoffs, "Popups").transform, "m_panel_transform_screens",
             child(flyoffs, "Screens").transform, "m_panel_transform_world", child(flyoffs, "World").transform,
@@ -85,6 +86,8 @@ static class MainScene
         Resources.Register("UI/ScreenMachines", screen_machines());
         Resources.Register("UI/ScreenPrizeLines", screen_prize_lines());
         Resources.Register("UI/PopupConfirmation", popup_confirmation());
+        Resources.Register("UI/PopupGenericMessage", popup_message<PopupGenericMessage>(3));
+        Resources.Register("UI/PopupFacebookShare", set(popup_message<PopupFacebookShare>(10).GetComponent<PopupFacebookShare>(), "m_dismiss_on_confirm", true).gameObject);
         Resources.Register("UI/PopupPrizeInfo", popup_prize_info());
         Resources.Register("UI/ScreenShop", screen_shop());
         Resources.Register("UI/PopupSettings", popup_settings());

@@ -140,11 +140,13 @@ public class JobClawPlayTests
         Assert.Equal("2", HostRun.label(levelled, "HUDTop/Level/Level"));
         Assert.Equal("Cupcake", HostRun.label(levelled, "ToastPrizeLine/m_widget_prize_line/Prize0/Name"));
 
-        // a cupcake short of the last level: the line maxes out and its badge pops in
-        dir = holding("ArcadeCupcake", 12, "ArcadeDonut", 13, "ArcadeLollipop", 13);
-        SavedGame.edit(dir, "Machine[2]::PrizeLine[1]::Level", 5);
-        string complete = HostRun.Play(TO_THE_ARCADE + GUARANTEE + "click HUDBottom on_grab_click;wait 14;dump", dir);
+        // a cupcake short of the last level: the line maxes out and its badge pops in, then the machine's completion is shared
+        dir = SavedGame.player_past_every_tutorial(1);
+        SavedGame.edit(dir, "Prize::ArcadeCupcake::Count", 12, "Prize::ArcadeDonut::Count", 13, "Prize::ArcadeLollipop::Count", 13, "Machine[2]::PrizeLine[1]::Level", 5);
+        string complete = HostRun.Play(TO_THE_ARCADE + GUARANTEE + "click HUDBottom on_grab_click;wait 14;dump;wait 4;dump;click PopupFacebookShare on_confirm_click;wait 2", dir);
         Assert.Equal("6", HostRun.label(complete, "ToastPrizeLine/m_widget_prize_line/m_level"));
         Assert.DoesNotContain(" at WidgetPrizeLine", complete);
+        Assert.Equal("Arcade Completed!", HostRun.label(complete, "PopupFacebookShare/Message"));
+        Assert.Contains("Facebook feed post by Player: Arcade Completed", complete);
     }
 }

@@ -17,12 +17,14 @@ public class JobSocialTests
     }
 
     [Fact]
-    public void Signed_in_to_google_play_games_the_fiftieth_coin_collection_reports_its_achievement()
+    public void Signed_in_to_google_play_games_the_fiftieth_coin_collection_reports_its_achievement_and_the_settings_sign_out()
     {
-        string output = HostRun.Play("wait 5;click WidgetCollect collect", SavedGame.player("Statistics::NumCurrencyLimitedCollected", 49));
+        string output = HostRun.Play("wait 5;click WidgetCollect collect;click ScreenMachines on_settings_click;wait 1;dump;"
+            + "click WidgetGooglePlayGames on_click;wait 1;dump", SavedGame.player("Statistics::NumCurrencyLimitedCollected", 49));
 
         Assert.Contains("GooglePlayGames: Signed in", output);
         Assert.Contains("Social.ReportProgress: CgkI_8aC3qgREAIQAg at 100%\n", output);
+        Assert.Equal(new[] { "Sign out", "Sign in" }, HostRun.labels(output, "PopupSettings/GooglePlayGames/Label"));
     }
 
     [Fact]

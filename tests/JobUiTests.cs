@@ -49,10 +49,11 @@ public class JobUiTests
     [Fact]
     public void A_message_popup_shows_over_the_hud_and_dismisses_itself()
     {
-        string[] d = HostRun.dumps(HostRun.Play(TO_THE_MACHINE + "click HUDBottom on_claws_click;wait 0.5;dump;wait 2;dump", SavedGame.player_past_the_wheel()));
+        string[] d = HostRun.dumps(HostRun.Play(TO_THE_MACHINE + "click HUDBottom on_claws_click;wait 0.5;dump;wait 3;dump", SavedGame.player_past_the_wheel()));
 
         Assert.Contains("[PopupGenericMessage]", d[0]);
-        Assert.Contains("m_title_label \"Claws\"", d[0]);
+        Assert.Contains("PopupGenericMessage/Title \"Claws\"", d[0]);
+        Assert.Contains("PopupGenericMessage/Message \"First collect a Claw capsule", d[0]);
         Assert.Contains("[HUDBottom]", d[0]);
         Assert.DoesNotContain("[PopupGenericMessage]", d[1]);
     }
@@ -88,6 +89,8 @@ public class JobUiTests
         Assert.Contains("[HUDBottom]", d[3]);
         Assert.Contains("[TutorialHUDBottomGrab00]", d[3]);
         Assert.DoesNotContain("[TutorialScreenMachine00]", d[3]);
+        // the free spin's tutorial waits until the first tutorials are done
+        Assert.DoesNotContain("[TutorialFreePrizeWheelSpin00]", d[3]);
     }
 
     // A tutorial as the game dismisses it: TutorialBase raises its dismiss event (the tutorial itself never wakes here).
