@@ -21,6 +21,20 @@ public class JobPrizeWheelTests
     }
 
     [Fact]
+    public void A_won_jackpot_counts_down_on_its_label_as_its_gems_are_paid()
+    {
+        string output = HostRun.Play("wait 5;click WidgetCollect collect;wait 1;click WidgetMachine on_play_click;wait 8;click HUDBottom on_prize_wheel_click;wait 2;"
+            + "click ScreenPrizeWheel on_spin_click;wait 4;dump;wait 1;dump;wait 2;dump", SavedGame.player_past_the_wheel());
+        string[] jackpot = HostRun.labels(output, "ScreenPrizeWheel/Jackpot/m_label_amount");
+
+        Assert.Contains("PrizeWheelSpin: 250 {\"Type\":\"Free\",\"Reward\":\"Jackpot\"}", output);
+        Assert.Equal("250", jackpot[0]);
+        Assert.InRange(int.Parse(jackpot[1]), 1, 249);
+        Assert.Equal("", jackpot[2]);
+        Assert.Equal("265", HostRun.label(output, "HUDTop/Gems/Amount"));
+    }
+
+    [Fact]
     public void A_forced_slot_wins_once_the_jackpot_grows_until_it_is_won_and_a_prize_slot_names_its_prize()
     {
         TestWorld.reset();

@@ -49,13 +49,16 @@ public class JobUiTests
     [Fact]
     public void A_message_popup_shows_over_the_hud_and_dismisses_itself()
     {
-        string[] d = HostRun.dumps(HostRun.Play(TO_THE_MACHINE + "click HUDBottom on_claws_click;wait 0.5;dump;wait 3;dump", SavedGame.player_past_the_wheel()));
+        string[] d = HostRun.dumps(HostRun.Play(TO_THE_MACHINE + "click HUDBottom on_claws_click;wait 0.5;dump;wait 3;dump;"
+            + "click HUDTop on_info_currency_premium_click;wait 2;dump", SavedGame.player_past_the_wheel()));
 
         Assert.Contains("[PopupGenericMessage]", d[0]);
         Assert.Contains("PopupGenericMessage/Title \"Claws\"", d[0]);
         Assert.Contains("PopupGenericMessage/Message \"First collect a Claw capsule", d[0]);
         Assert.Contains("[HUDBottom]", d[0]);
         Assert.DoesNotContain("[PopupGenericMessage]", d[1]);
+        // a resource's info stays past PopupTimed's default second
+        Assert.Contains("PopupPlayerResourceInfo/Title \"Gems\"", d[2]);
     }
 
     [Fact]
