@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -186,7 +187,9 @@ static class MainScene
 
         GameObject powers = root("PowerManager");
         add<PowerManager>(powers);
-        item<PowerExplosion>(powers, "Explosion", "m_display_name", "Explosive Grabs", "m_num_chain_rolls", 2, "m_chain_base_chance", 0.2f, "m_fx_prefab", fx("Explosion"));
+        // the explosion throws straight up at its centre, barely tilted out at its rim; its helper forces carry a prize to the bin
+        item<PowerExplosion>(powers, "Explosion", "m_display_name", "Explosive Grabs", "m_num_chain_rolls", 2, "m_chain_base_chance", 0.2f, "m_fx_prefab", fx("Explosion"),
+            "m_force_curve", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 0.01f)));
         item<PowerTornado>(powers, "Tornado", "m_display_name", "Tornado", "m_duration_base", 5, "m_duration_level_multiplier", 1, "m_duration_level_exponent", 1,
             "m_tornado_prefab", tornado(), "m_tornado_fx_prefab", fx("TornadoFx"), "m_waypoints", new object[] { at(powers, "WaypointLeft", new Vector3(-1, 0, 0)),
             at(powers, "WaypointRight", new Vector3(1, 0, 0)) });
@@ -244,8 +247,9 @@ static class MainScene
             make(typeof(ClawBonusPlayerResourceRandom), "PlayerResourceProc", "m_player_resource_type", PlayerResourceType.XP, "m_weight", 1, "m_value", 10) });
         item<ClawBonusPower>(bonuses, "Tornado", "m_utility", 1, "m_proc_chance", new object[] { 0.05f, 0.1f, 0.15f, 0.2f }, "m_bonus_type", ClawBonusType.PowerTornado,
             "m_power_type", PowerType.Tornado, "m_delay", 0.5f);
-        add<BonusManager>(bonuses, "m_facebook_friend_bonuses",
-            new[] { set(new FacebookFriendBonus(), "m_friends_per_tier", 5, "m_currency_limited_bonus_percent_per_tier", 0.1f) });
+        // a friend bonus for each tier (FacebookFriendBonusTier), 5 more friends each
+        add<BonusManager>(bonuses, "m_facebook_friend_bonuses", Enumerable.Range(0, 4).Select(x => set(new FacebookFriendBonus(), "m_friends_per_tier", 5,
+            "m_currency_limited_bonus_percent_per_tier", 0.1f)).ToArray());
         GameObject inventory = root("ClawInventory");
         item<ClawNameGeneratorSimple>(inventory, "Grabber", "m_id", "Grabber", "m_name", "Grabber", "m_weight", 1);
         item<ClawNameGeneratorSingleVariant>(inventory, "Snatcher", "m_id", "Snatcher", "m_name", "{0} Snatcher", "m_variants", new object[] { "Swift", "Lucky" }, "m_weight", 1);
@@ -401,7 +405,7 @@ static class MainScene
     static WidgetBonusLevel bonus_level(GameObject parent)
     {
         GameObject ranks = child(parent, "BonusLevel");
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < PrizeLine.MAX_LEVEL; i++)
         {
             label(item<UISprite>(ranks, "Rank" + i).gameObject, "Label");
         }
@@ -463,16 +467,18 @@ static class MainScene
         return popup;
     }
 
-    // The missions popup: a widget for each mission slot (it shifts itself in and out), its texts in labels.
+    // The missions popup: a widget for each mission slot (it shifts itself in and out), its texts in labels; the text of a
+    // locked slot in the display that the widget shows and hides.
     static GameObject popup_missions()
     {
         GameObject popup = new GameObject("PopupMissions");
         add<PopupMissions>(popup);
         for (int i = 0; i < 2; i++)
         {
-            GameObject widget = child(popup, "Mission" + i);
+            GameObject widget = child(popup, "Mission" + i), unavailable = child(widget, "Unavailable");
             add<WidgetMission>(widget, "m_widget_shifting", widget.AddComponent<WidgetShifting>(), "m_label_descriptions", new object[] { label(widget, "Description") },
-                "m_progress_label", label(widget, "Progress"), "m_label_reward_value", label(widget, "Reward"), "m_label_unavailable", label(widget, "Unavailable"),
+                "m_progress_label", label(widget, "Progress"), "m_label_reward_value", label(widget, "Reward"), "m_display_unavailable", unavailable,
+                "m_label_unavailable", label(unavailable, "Label"),
                 "m_label_skip_cost", label(widget, "SkipCost"), "m_fill_speed", 1);
         }
         Resources.FillBlank(popup);
@@ -572,7 +578,7 @@ static class MainScene
         return popup;
     }
 
-    // The Facebook invite popup: a progress slider in its own bar for each friend bonus tier.
+    // The Facebook invite popup: a progress slider in its own bar for each friend bonus tier, filled in a second.
     static GameObject popup_facebook_invite()
     {
         GameObject popup = new GameObject("PopupFacebookInvite");
@@ -580,7 +586,7 @@ static class MainScene
         {
             item<UISlider>(child(popup, "Tier" + i), "Slider");
         }
-        add<PopupFacebookInvite>(popup);
+        add<PopupFacebookInvite>(popup, "m_fill_speed", 1);
         Resources.FillBlank(popup);
         return popup;
     }
@@ -924,13 +930,14 @@ static class MainScene
         return machine;
     }
 
-    // A prize or capsule: a ball on the WorldObject layer with a body, a mesh and the look it takes when targeted.
+    // A prize or capsule: a ball on the WorldObject layer with a body (of a mass that the explosion's forces lob to the
+    // bin through the game's drag), a mesh and the look it takes when targeted.
     static GameObject world_object(string name)
     {
         GameObject go = new GameObject(name);
         go.layer = LayerMask.NameToLayer("WorldObject");
         go.AddComponent<SphereCollider>();
-        go.AddComponent<Rigidbody>();
+        go.AddComponent<Rigidbody>().mass = 4;
         child(go, "Mesh").AddComponent<MeshRenderer>().sharedMaterials = new[] { new Material((Shader)null) };
         add<WorldObject>(go, "m_targeted_material", new Material((Shader)null));
         return go;

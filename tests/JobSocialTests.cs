@@ -6,11 +6,20 @@ using Xunit;
 public class JobSocialTests
 {
     [Fact]
-    public void Sharing_the_login_reward_signs_in_pays_the_facebook_login_reward_and_posts_and_the_invite_popup_sends()
+    public void Sharing_the_login_reward_signs_in_pays_the_facebook_login_reward_and_posts_and_the_invite_popup_fills_its_tiers_and_sends()
     {
+        // six friends seen: the invite popup fills the first tier (5) and flies its coins, then the next tier on its next showing
+        string dir = SavedGame.player_past_every_tutorial(3);
+        SavedGame.edit(dir, "SocialManager:HighestAppUserFriendCount", 6);
         string output = HostRun.Play("wait 5;click PopupLoginReward on_share_click;wait 2;dump;click HUDTop on_settings_click;wait 1;"
-            + "click WidgetFacebook on_invite_click;wait 2;click PopupFacebookInvite on_invite_click;wait 1", SavedGame.player_past_every_tutorial(3));
+            + "click WidgetFacebook on_invite_click;wait 1.5;dump;wait 3;key Escape;wait 1;dump;click WidgetFacebook on_invite_click;wait 2;dump;"
+            + "click PopupFacebookInvite on_invite_click;wait 1", dir);
+        string[] d = HostRun.dumps(output);
 
+        Assert.Contains("FlyoffPopupCurrencyLimited01", d[1]);
+        Assert.DoesNotContain("[PopupFacebookInvite]", d[2]);
+        Assert.Equal("Next upgrade with 4 new friends!", HostRun.label(d[3], "PopupFacebookInvite/m_label_next_bonus"));
+        Assert.DoesNotContain("Exception", output);
         Assert.Equal("25", HostRun.label(output, "HUDTop/Gems/Amount"));
         Assert.Contains("Facebook feed post by Player: Loyalty Bonus | Prize Claw 2 | I collected 30 Coins for playing today!", output);
         Assert.Contains("Facebook app request 1 from Player", output);

@@ -36,6 +36,10 @@ public class Metrics : Singleton<Metrics>
         {
             message += " " + data.AdditionalData.to_json();
         }
+        if (Instance.m_global_event_data.Count > 0)
+        {
+            message += " | GlobalEventData: " + Instance.GlobalEventDataJsonString;
+        }
         Debug.Log(message);
     }
 }

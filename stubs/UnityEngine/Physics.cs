@@ -1,5 +1,6 @@
 // Stand-in for Unity's physics (Physics, Rigidbody, Collider, SphereCollider, CapsuleCollider, CharacterJoint,
-// ForceMode) without a simulation: bodies that are not kinematic move by their velocity each fixed step and fall by
+// ForceMode) without a simulation: forces change a body's velocity through its mass (accelerations whatever the mass),
+// bodies that are not kinematic move by their velocity each fixed step and fall by
 // gravity until the bottom of their bounds lies in a collider that is not a trigger (no other contacts), a joint holds
 // its connected body at the joint's position, and trigger messages are sent when the bounds of enabled colliders start or stop overlapping.
 using System;
@@ -208,6 +209,7 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         private bool m_is_kinematic;
+        private float m_mass = 1f;
         private float m_drag;
         private Vector3 m_center_of_mass;
         [NonSerialized] private Vector3 m_velocity;
@@ -217,6 +219,7 @@ namespace UnityEngine
         public Rigidbody() { Physics.add(this); }
 
         public bool isKinematic { get { return m_is_kinematic; } set { m_is_kinematic = value; } }
+        public float mass { get { return m_mass; } set { m_mass = value; } }
         public float drag { get { return m_drag; } set { m_drag = value; } }
         public Vector3 centerOfMass { get { return m_center_of_mass; } set { m_center_of_mass = value; } }
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
@@ -229,14 +232,19 @@ namespace UnityEngine
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
-            // The mass is Unity's default of 1, so a force and an acceleration change the velocity alike.
-            velocity += force * Time.fixedDeltaTime;
+            velocity += change(force, mode);
         }
 
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
         {
-            m_angular_velocity += torque * Time.fixedDeltaTime;
+            m_angular_velocity += change(torque, mode);
             m_sleeping = false;
+        }
+
+        // Over a fixed step, an acceleration whatever the mass, a force through the mass (which here also stands for the inertia).
+        private Vector3 change(Vector3 value, ForceMode mode)
+        {
+            return value * Time.fixedDeltaTime / (mode == ForceMode.Acceleration ? 1f : m_mass);
         }
 
         public void Sleep() { m_sleeping = true; }
