@@ -36,7 +36,7 @@ public class Metrics : Singleton<Metrics>
         {
             message += " " + data.AdditionalData.to_json();
         }
-        if (Instance.m_global_event_data.Count > 0)
+        if (!string.IsNullOrEmpty(Instance.GlobalEventDataJsonString))
         {
             message += " | GlobalEventData: " + Instance.GlobalEventDataJsonString;
         }

@@ -1,8 +1,8 @@
 // Stand-in for Unity's physics (Physics, Rigidbody, Collider, SphereCollider, CapsuleCollider, CharacterJoint,
 // ForceMode) without a simulation: forces change a body's velocity through its mass (accelerations whatever the mass),
-// bodies that are not kinematic move by their velocity each fixed step and fall by
-// gravity until the bottom of their bounds lies in a collider that is not a trigger (no other contacts), a joint holds
-// its connected body at the joint's position, and trigger messages are sent when the bounds of enabled colliders start or stop overlapping.
+// bodies that are not kinematic move by their velocity each fixed step and fall by gravity until the bottom of their
+// bounds lies in a collider that is not a trigger (no other contacts), a joint holds its connected body at the joint's
+// position, and trigger messages are sent when the bounds of enabled colliders start or stop overlapping.
 using System;
 using System.Collections.Generic;
 
