@@ -584,6 +584,9 @@ public class AdSystemCore : MonoBehaviour
 
 	public void banner_failed_to_load_listener(string provider_and_placement)
 	{
+		if (m_banner_interface == null)
+			return;
+
 		m_banner_interface.disable();
 		try_next_banner();
 	}
