@@ -155,6 +155,7 @@ public class ClawLogic : MonoBehaviour
     public void open()
     {
         StopAllCoroutines();
+        m_object_lost_coroutine_active = false;
         m_grip_target_object = null;
         m_guarantee_next_grip = false;
 
@@ -346,13 +347,15 @@ public class ClawLogic : MonoBehaviour
             set_state(ClawState.ObjectLostOnReturn);
         }
         m_assist_colliders.ForEach(x => x.enabled = false);
-        float dist = 0;
+        float dist = float.MaxValue;
 
         Collider closest_collider = null;
         foreach (Collider arm in m_arm_colliders)
         {
-            if (Vector3.Distance(arm.transform.position, Main.Camera.transform.position) > dist)
+            float arm_dist = Vector3.Distance(arm.transform.position, Main.Camera.transform.position);
+            if (arm_dist < dist)
             {
+                dist = arm_dist;
                 closest_collider = arm;
             }
         }
