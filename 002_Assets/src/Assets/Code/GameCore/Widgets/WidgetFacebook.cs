@@ -138,6 +138,17 @@ public class WidgetFacebook : MonoBehaviour
 		SaveSystem.on_load_game_state_finished_event += on_load_game_state_finished_listener;
 	}
 
+	private void OnDestroy()
+	{
+		GCFacebookManager.on_login_complete_event -= on_facebook_login_complete_listener;
+		GCFacebookManager.on_login_failed_event -= on_facebook_login_failed_listener;
+		GCFacebookManager.on_logout_complete_event -= on_facebook_logout_complete_listener;
+		GCFacebookManager.on_initialize_complete_event -= on_initialize_complete_listener;
+		NetworkStateManager.OnConnectedEvent -= on_network_connected_listener;
+		PlayerResource.on_resource_changed_event -= on_resource_changed_listener;
+		SaveSystem.on_load_game_state_finished_event -= on_load_game_state_finished_listener;
+	}
+
 	[SerializeField]
 	private UILabel m_label_currency_limited;
 
