@@ -228,7 +228,7 @@ public class WidgetObjectiveIcon : MonoBehaviour
 
     void change_sprite(GameObject parent, string icon_name, UIAtlas atlas)
     {
-        var icons = GetComponentsInChildren<WidgetIcon2D>(true);
+        var icons = parent.GetComponentsInChildren<WidgetIcon2D>(true);
         foreach (var icon in icons)
         {
             icon.change_sprite(icon_name, atlas);
