@@ -289,4 +289,10 @@ public class WidgetPlayerResource : MonoBehaviour
         PlayerResource.on_resource_changed_event += on_resource_changed_listener;
         SaveSystem.on_load_game_state_finished_event += on_load_game_state_finished_listener;
     }
+
+    void OnDestroy()
+    {
+        PlayerResource.on_resource_changed_event -= on_resource_changed_listener;
+        SaveSystem.on_load_game_state_finished_event -= on_load_game_state_finished_listener;
+    }
 }
