@@ -136,7 +136,10 @@ public class WidgetPrize : MonoBehaviour
     {
         if (prize == Prize)
         {
-            set_count_label(Prize.PrizeCount, Prize.CurrentBonusLevelThreshold);
+            if (m_count_label != null)
+            {
+                set_count_label(Prize.PrizeCount, Prize.CurrentBonusLevelThreshold);
+            }
             m_icon.Sprite.enabled = (Prize.PrizeLineLevel > 0 || Prize.PrizeCount > 0);
         }
     }
@@ -144,5 +147,10 @@ public class WidgetPrize : MonoBehaviour
     void Awake()
     {
         LootPrize.on_prizes_sold_event += on_prizes_sold_listener;
+    }
+
+    void OnDestroy()
+    {
+        LootPrize.on_prizes_sold_event -= on_prizes_sold_listener;
     }
 }
