@@ -96,7 +96,7 @@ public class ClawHelper : MonoBehaviourSingleton<ClawHelper>
 	{
 		foreach (MeshRenderer mesh in meshes)
 		{
-			Material[] materials = new Material[mesh.sharedMaterials.Length];
+			Material[] materials = mesh.sharedMaterials;
 			for (int j = 0; j < mesh.sharedMaterials.Length; j++)
 			{
 				if (mesh.sharedMaterials[j].name.Contains(MATERIAL_PRIMARY) && GameHelper.is_index_valid(claw_definition.MaterialsPrimary, save_data.MaterialIndexPrimary))
