@@ -166,7 +166,7 @@ public class PrizeWheelLogic : MonoBehaviourSingleton<PrizeWheelLogic>
             {
                 roll_list[index] = slot;
             }
-            else
+            else if(index < 0)
             {
                 roll_list.Add(slot);
             }
