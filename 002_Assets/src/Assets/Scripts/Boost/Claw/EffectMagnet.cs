@@ -131,7 +131,7 @@ public class EffectMagnet : MonoBehaviour
             return;
         }
 
-        for (int i = m_drop_distances.Count - 1; i >= 0; i--)
+        for (int i = m_drop_distances.Count - 1; i >= 0 && PulledObjects.Count > 1; i--)
         {
             if (m_drop_distances[i] <= data.TotalDistanceTravelled)
             {
