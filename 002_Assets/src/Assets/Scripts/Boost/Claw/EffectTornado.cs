@@ -244,6 +244,8 @@ public class EffectTornado : MonoBehaviour
 			}
 		}
 
+		m_pulled_objects.RemoveAll(pulled_object => pulled_object == null);
+
 		if (m_pulled_objects.Count == 0)
 		{
 			return;
