@@ -204,4 +204,10 @@ public class Joystick : MonoBehaviour
         on_joystick_disabled_event += center_joystick;
         InputHandler.on_input_event += on_input_listener;
     }
+
+    private void OnDestroy()
+    {
+        on_joystick_disabled_event -= center_joystick;
+        InputHandler.on_input_event -= on_input_listener;
+    }
 }
