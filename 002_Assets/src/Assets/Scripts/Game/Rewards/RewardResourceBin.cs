@@ -7,7 +7,7 @@ public class RewardResourceBin : RewardResource
     public static event Action<PlayerResourceType, int> on_bonus_resources_rewarded_event;
 
     public int PreBoostAmount { get; private set; }
-    private int? m_sealed_amount = 0;
+    private int? m_sealed_amount = null;
 
     public override int Amount
     {
