@@ -58,5 +58,9 @@ public class MaterialPropertyFloatInterpolationData {
 
 			yield return new WaitForEndOfFrame();
 		}
+
+		if (target != null) {
+			target.SetFloat(PropertyName, Mathf.Lerp(StartValue, EndValue, Curve.Evaluate(1f)));
+		}
 	}
 }
