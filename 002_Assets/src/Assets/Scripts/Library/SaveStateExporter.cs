@@ -182,11 +182,11 @@ public static class SaveStateExporter {
 	}
 
 	public static bool load_game_state_from_data(byte[] data, Dictionary<string, int> int_dictionary, Dictionary<string, float> float_dictionary, Dictionary<string, string> string_dictionary) {
-		if (!decrypt_data_in_place(data)) {
+		if (EncryptionEnabled && !decrypt_data_in_place(data)) {
 			return false;
 		}
 
-		// if we've made it here, the data has been read fully and de-crypted...
+		// if we've made it here, the data has been read fully and, if necessary, de-crypted...
 		parse_data(data, int_dictionary, float_dictionary, string_dictionary);
 
 		return true;
