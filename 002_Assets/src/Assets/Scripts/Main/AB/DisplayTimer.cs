@@ -36,6 +36,11 @@ public class DisplayTimer : MonoBehaviour
 		SaleManager.on_sale_change_event += on_sale_change_listener;
 	}
 
+	private void OnDestroy()
+	{
+		SaleManager.on_sale_change_event -= on_sale_change_listener;
+	}
+
 	private void OnEnable()
 	{
 		bool is_active = MonoBehaviourSingleton<SaleManager>.Instance.is_sale_active(m_what_to_time);
