@@ -139,6 +139,9 @@ public class AnimClipGroup : MonoBehaviour {
 	void apply_settings(Animation anim, bool activate_game_object) {
 		foreach (var anim_clip_settings in m_anim_clip_settings) {
 			var setting = anim_clip_settings.get_setting(AnimationClip);
+			if (setting == null) {
+				continue;
+			}
 			if (activate_game_object) {
 				if (setting.ActivateOnStart) {
 					anim_clip_settings.gameObject.SetActive(true);
@@ -203,7 +206,7 @@ public class AnimClipGroup : MonoBehaviour {
 		Animations = new List<Animation>();
 		m_anim_clip_settings = new List<AnimClipSettings>(GetComponentsInChildren<AnimClipSettings>(true));
 		m_anim_clip_settings.RemoveAll(delegate (AnimClipSettings obj) {
-			return (obj.get_setting(AnimationClip) == null);
+			return (AnimationClip != null && obj.get_setting(AnimationClip) == null);
 		});
 		if (m_animation_clip != null) {
 			Name = m_animation_clip.name;
