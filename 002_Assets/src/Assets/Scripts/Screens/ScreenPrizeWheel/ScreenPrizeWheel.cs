@@ -225,6 +225,7 @@ public class ScreenPrizeWheel : ScreenBase
 
 	public void on_spin_click()
 	{
+		m_friction_coroutine_active = false;
 		Direction = m_default_direction;
 		CurrentSpeed = m_default_speed;
 		spin();
