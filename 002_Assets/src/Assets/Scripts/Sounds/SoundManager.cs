@@ -292,6 +292,16 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager>
 		{
 			m_music_source.volume = volume_end;
 			m_music_state = state_end;
+
+			if (state_end == MusicState.Stopped)
+			{
+				m_music_source.Stop();
+			}
+			else if (state_end == MusicState.Paused)
+			{
+				m_music_source.Pause();
+			}
+
 			yield break;
 		}
 
@@ -360,7 +370,7 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager>
 	{
 		var sound_item = get_sound(sound_type);
 
-		if (sound_item == null || sound_item.AudioClip == null)
+		if (sound_item == null)
 		{
 			yield break;
 		}
@@ -380,13 +390,20 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager>
 			yield break;
 		}
 
+		var clip = sound_item.AudioClip;
+
+		if (clip == null)
+		{
+			yield break;
+		}
+
 		// Explicit dictionary selection instead of just using looping (conditional) for speed.
 		var sources = looping ? m_audio_sources_looping : m_audio_sources_standard;
 		var available_source = get_next_available_audio_source(sources);
 
 		sources[available_source] = sound_item;
 		available_source.loop = looping;
-		available_source.clip = sound_item.AudioClip;
+		available_source.clip = clip;
 		available_source.volume = sound_item.Volume;
 
 		if (sound_item.PauseWithWorld && Main.IsWorldPaused == true)
