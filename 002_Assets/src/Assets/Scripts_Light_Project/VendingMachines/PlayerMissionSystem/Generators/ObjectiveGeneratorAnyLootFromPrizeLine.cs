@@ -14,7 +14,7 @@ public class ObjectiveGeneratorAnyLootFromPrizeLine : ObjectiveGeneratorBase
 		get
 		{
 			PrizeLine prize_line = MonoBehaviourSingleton<PrizeLineManager>.Instance.get_prize_line(m_machine_type, m_prize_line_type);
-			return !MonoBehaviourSingleton<MachineManager>.Instance.is_machine_unlock_imminent() && !prize_line.IsMaxed;
+			return base.IsGeneratorActive && !MonoBehaviourSingleton<MachineManager>.Instance.is_machine_unlock_imminent() && !prize_line.IsMaxed;
 		}
 	}
 
