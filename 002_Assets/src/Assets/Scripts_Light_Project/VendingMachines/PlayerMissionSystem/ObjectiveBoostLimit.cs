@@ -15,7 +15,11 @@ public class ObjectiveBoostLimit : ObjectiveAcquisitionBase, ILootObjective
 	// Load from save
 	public ObjectiveBoostLimit(string save_key) : base(save_key)
 	{
-		// Do nothing
+		if (Progress < 1.0f)
+		{
+			Boost.on_boost_activated_event += on_boost_activated_listener;
+			Boost.on_boost_deactivated_event += on_boost_deactivated_listener;
+		}
 	}
 
 	public bool is_target(LootBase loot_base)
