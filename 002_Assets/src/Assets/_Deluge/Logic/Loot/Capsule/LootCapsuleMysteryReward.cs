@@ -45,6 +45,7 @@ public class LootCapsuleMysteryReward : LootCapsule
     protected override List<RewardBase> activate_rewards(AcquisitionType acquisition_type)
     {
         m_rewards.Clear();
+        m_generators.Clear();
 
         add_reward();
 
