@@ -113,7 +113,7 @@ public class TutorialOverlay : MonoBehaviour
 
 	private void on_input_listener(InputEventData data)
 	{
-		for(int i = 0; i < m_cutouts.Count; ++i)
+		for(int i = 0; i < m_targets.Count && i < m_cutouts.Count; ++i)
 		{
 			if(m_targets[i].on_click == null || m_targets[i].swipable == false)
 			{
