@@ -113,6 +113,7 @@ public class PopupWatchVideos : PopupBase
 		if(m_current_multiplier > 1)
 		{
 			// Allow clawmachine to calculate the timout.
+			m_timer_object.StopAllCoroutines();
 			m_timer_object.StartCoroutine(time_out_coroutine());
 		}
 	}
@@ -291,6 +292,7 @@ public class PopupWatchVideos : PopupBase
 		}
 
 		m_current_multiplier = Mathf.Max(1, m_current_multiplier - 1);
+		m_remaining_multiplier_time = m_time_out;
 
 		NGUITools.SetActive(m_slider_timer, false);
 		refresh();
