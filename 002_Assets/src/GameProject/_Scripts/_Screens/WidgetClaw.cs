@@ -64,6 +64,12 @@ public class WidgetClaw : WidgetScrollable
 		
 		NGUITools.SetActive(m_display_new, !ClawData.Viewed);
 		
+		if(m_icon != null)
+		{
+			Destroy(m_icon);
+			m_icon = null;
+		}
+
 		Selected = false;
 
 		ClawResourceDefinition resource_definition = MonoBehaviourSingleton<ClawManager>.Instance.get_resource_definition(ClawData.ResourceDefinitionID);
