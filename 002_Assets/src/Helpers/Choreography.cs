@@ -203,7 +203,7 @@ public class Choreography : MonoBehaviour
 
 	public float calculate_duration(Options options)
 	{
-		float duration = m_options.show_delay > 0 ? m_options.show_delay : m_show_delay;
+		float duration = options.show_delay > 0 ? options.show_delay : m_show_delay;
 
 		duration += UIHelper.get_tween_duration(m_tweens_show);
 		duration += UIHelper.get_tween_duration(m_tweens_land);
