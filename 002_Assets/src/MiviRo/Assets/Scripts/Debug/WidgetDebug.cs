@@ -1894,7 +1894,10 @@ public class WidgetDebug : MonoBehaviour
             add_to_stack = false;
         
         if (add_to_stack)
+        {
             m_menu_stack.Push(menu);
+            m_function_index = 0;
+        }
 
         set_current_menu(menu);
 
