@@ -29,7 +29,7 @@ public class ObjectiveMachineUnlock : ObjectiveBase
 			{
 				num = previous_machine.UnlockLevel;
 			}
-			int total_xp_requirement = MonoBehaviourSingleton<Player>.Instance.get_total_xp_requirement(unlockLevel);
+			int total_xp_requirement = MonoBehaviourSingleton<Player>.Instance.get_total_xp_requirement(unlockLevel) - MonoBehaviourSingleton<Player>.Instance.get_total_xp_requirement(num);
 			return (float)(MonoBehaviourSingleton<PlayerResourceManager>.Instance.get_amount(PlayerResourceType.XP) - MonoBehaviourSingleton<Player>.Instance.get_total_xp_requirement(num)) / (float)((total_xp_requirement > 0) ? total_xp_requirement : 1);
 		}
 	}
@@ -48,6 +48,7 @@ public class ObjectiveMachineUnlock : ObjectiveBase
 		if (Progress < 1f)
 		{
 			Player.on_level_increased_event += on_level_increased_listener;
+			PlayerResource.on_resource_changed_event += on_resource_changed_listener;
 		}
 	}
 
