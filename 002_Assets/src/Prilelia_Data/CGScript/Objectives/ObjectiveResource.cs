@@ -37,12 +37,12 @@ public class ObjectiveResource : ObjectiveAcquisitionBase, ILootObjective
 		int num = 0;
 		foreach (RewardResourceBin binReward in loot_base.BinRewards)
 		{
-			if (binReward.ResourceType == PlayerResourceType.XP)
+			if (binReward.ResourceType == ResourceType)
 			{
 				num += binReward.Amount;
 			}
 		}
-		if (loot_base is LootCapsuleResource lootCapsuleResource && lootCapsuleResource.RewardGenerator.Type == PlayerResourceType.XP)
+		if (loot_base is LootCapsuleResource lootCapsuleResource && lootCapsuleResource.RewardGenerator.Type == ResourceType)
 		{
 			num += UnityEngine.Mathf.CeilToInt((float)lootCapsuleResource.RewardGenerator.MinAmount);
 		}
