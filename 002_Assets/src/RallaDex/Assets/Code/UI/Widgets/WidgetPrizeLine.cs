@@ -69,6 +69,7 @@ public class WidgetPrizeLine : MonoBehaviour
             return;
 
         StopAllCoroutines();
+        m_is_completed_playing = false;
 
         m_prize_line_completed = prize_line_completed;
 
