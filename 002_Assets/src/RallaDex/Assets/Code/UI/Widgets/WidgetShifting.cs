@@ -142,7 +142,7 @@ public class WidgetShifting : MonoBehaviour
         TweenPosition tween = up ? m_tween_vertical_up : m_tween_vertical_down;
 
         tween.from = new Vector3(m_transform.localPosition.x, m_transform.localPosition.y, 0);
-        tween.to = new Vector3(m_transform.localPosition.x, m_index * m_grid.cellHeight * (up ? -1 : 1), 0);
+        tween.to = new Vector3(m_transform.localPosition.x, m_index * m_grid.cellHeight * -1, 0);
 
         tween.ResetToBeginning();
         tween.PlayForward();
