@@ -38,17 +38,24 @@ public class RewardAnyPrize : RewardBase
     {
         base.save(save_key);
         SaveSystem.set_enum(get_acquisition_type_save_key(save_key), AcquisitionType);
+        SaveSystem.set_enum(get_min_rarity_save_key(save_key), MinRarity);
     }
 
     protected override void load(string save_key)
     {
         base.load(save_key);
         AcquisitionType = SaveSystem.get_enum(get_acquisition_type_save_key(save_key), AcquisitionType.ClawGrab);
+        MinRarity = SaveSystem.get_enum(get_min_rarity_save_key(save_key), MinRarity);
     }
 
     string get_acquisition_type_save_key(string save_key)
     {
         return save_key + "AcquisitionType";
+    }
+
+    private string get_min_rarity_save_key(string save_key)
+    {
+        return save_key + "MinRarity";
     }
     #endregion
 }
