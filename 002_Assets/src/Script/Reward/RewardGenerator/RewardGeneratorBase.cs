@@ -37,7 +37,7 @@ public abstract class RewardGeneratorBase : IUtilityObject
 	// slides the utility of this generator down when true, up when false
 	public void slide_utility(bool down)
 	{
-		m_utility *= m_utility_sliding_factor * (down ? -1 : 1);
+		m_utility *= down ? Mathf.Min(m_utility_sliding_factor, 1f / m_utility_sliding_factor) : Mathf.Max(m_utility_sliding_factor, 1f / m_utility_sliding_factor);
 	}
 	#endregion
 
