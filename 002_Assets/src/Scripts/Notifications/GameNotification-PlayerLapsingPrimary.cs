@@ -10,7 +10,7 @@ public class GameNotificationPlayerLapsingPrimary : GameNotificationBase
 
   public override NotificationType NotificationType
   {
-    get { return global::NotificationType.PlayerLapsingSecondary; }
+    get { return global::NotificationType.PlayerLapsingPrimary; }
   }
 
   public override bool Schedulable
