@@ -106,7 +106,10 @@ public class PopupLoginReward : PopupBase
 		NGUITools.SetActive(m_display_today, m_complete_index >= 0 && m_complete_index < m_widgets_reward.Length - 1);
 		NGUITools.SetActive(m_display_tomorrow, m_complete_index < m_widgets_reward.Length - 1);
 
-		m_display_today.position = new Vector3(m_widgets_reward[m_complete_index].transform.position.x, m_display_today.position.y);
+		if (m_complete_index >= 0)
+		{
+			m_display_today.position = new Vector3(m_widgets_reward[m_complete_index].transform.position.x, m_display_today.position.y);
+		}
 
 		// fireworks on final slot
 		if (m_complete_index == m_widgets_reward.Length - 1)
@@ -124,7 +127,10 @@ public class PopupLoginReward : PopupBase
 		}
 
 		// share
-		m_mesage.text = string.Format("{0}\nShare your achievement with your friends!", StringDefinitions.build_you_won(MonoBehaviourSingleton<LoginRewardManager>.Instance.LoginRewardSlots[m_complete_index].Reward));
+		if (m_complete_index >= 0)
+		{
+			m_mesage.text = string.Format("{0}\nShare your achievement with your friends!", StringDefinitions.build_you_won(MonoBehaviourSingleton<LoginRewardManager>.Instance.LoginRewardSlots[m_complete_index].Reward));
+		}
 	}
 
 	protected override void on_dismiss_start()
