@@ -402,6 +402,10 @@ public abstract class ScreenScrollView : ScreenBase
                 m_spring_active = false;
             }
         }
+        else
+        {
+            m_spring_active = false;
+        }
     }
 
     /// <summary>
