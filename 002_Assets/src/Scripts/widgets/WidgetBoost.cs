@@ -55,7 +55,7 @@ public class WidgetBoost : MonoBehaviour
 			return;
 		}
 
-		var loots = loot_event_data.rewards.Select(x => x as RewardResourceBin).ToList();
+		var loots = loot_event_data.rewards.OfType<RewardResourceBin>().ToList();
 
 		RewardResourceBin currency = null;
 		RewardResourceBin xp = null;
@@ -197,6 +197,12 @@ public class WidgetBoost : MonoBehaviour
 
 		FlyoffBase.on_dismiss_event += on_flyoff_dismiss_listener;
 		LootBase.on_loot_acquired_event += on_loot_acquired_listener;
+	}
+
+	private void OnDestroy()
+	{
+		FlyoffBase.on_dismiss_event -= on_flyoff_dismiss_listener;
+		LootBase.on_loot_acquired_event -= on_loot_acquired_listener;
 	}
 
 	#endregion
