@@ -56,6 +56,11 @@ public class ToastBoostOffer : ToastBase
 
 	void on_boost_offer_accept_listener(BoostOffer offer)
 	{
+		if(offer != m_offer)
+		{
+			return;
+		}
+
 		StopAllCoroutines();
 		m_button.IsAvailable = false;
 
@@ -73,6 +78,11 @@ public class ToastBoostOffer : ToastBase
 
 	void on_boost_offer_expired_listener(BoostOffer offer)
 	{
+		if(offer != m_offer)
+		{
+			return;
+		}
+
 		dismiss();
 	}
 
