@@ -40,7 +40,7 @@ public static class SystemInfoHelper{
 		string[] split=ver.Split('.');
 		int[] curver=new int[split.Length];
 		for(int i=0;i<split.Length;i++){
-			curver[i]=get_os_version_subset(i);
+			curver[i]=System.Math.Max(get_os_version_subset(i),0);
 		}
 		for(int i=0;i<split.Length;i++){
 			int checkver=0;
