@@ -29,7 +29,7 @@ public static class UtilityHelper
 		float totalWeight=0.0f;
 		for(int i=0;i<objects.Count;i++)
 		{
-			if(objects[i].Utility==0.0f)
+			if(objects[i].Utility<=0.0f)
 				continue;
 			totalWeight+=UnityEngine.Mathf.Max(offset-objects[i].Utility,0.0f);
 		}
