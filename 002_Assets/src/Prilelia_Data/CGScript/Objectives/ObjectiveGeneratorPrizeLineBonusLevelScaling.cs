@@ -18,7 +18,7 @@ public class ObjectiveGeneratorPrizeLineBonusLevelScaling : ObjectiveGeneratorSc
 
 	public override Type ObjectiveType => typeof(ObjectivePrizeLineBonusLevel);
 
-	public override bool IsGeneratorActive => get_target_prize_lines().Count > 0;
+	public override bool IsGeneratorActive => base.IsGeneratorActive && get_target_prize_lines().Count > 0;
 
 	public override ObjectiveBase generate()
 	{

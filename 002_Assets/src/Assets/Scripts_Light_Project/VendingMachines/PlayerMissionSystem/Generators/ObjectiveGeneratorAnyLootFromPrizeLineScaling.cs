@@ -7,7 +7,7 @@ public class ObjectiveGeneratorAnyLootFromPrizeLineScaling : ObjectiveGeneratorS
 	public override Type ObjectiveType { get { return typeof(ObjectiveAnyLootFromPrizeLine); } }
 	
 	public override bool IsGeneratorActive
-	{ get { return get_target_prize_lines().Count > 0; } }
+	{ get { return base.IsGeneratorActive && get_target_prize_lines().Count > 0; } }
 
 	public override ObjectiveBase generate()
 	{
