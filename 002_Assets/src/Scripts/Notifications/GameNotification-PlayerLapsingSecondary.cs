@@ -10,7 +10,7 @@ public class GameNotificationPlayerLapsingSecondary : GameNotificationBase
 
   public override NotificationType NotificationType
   {
-    get { return global::NotificationType.PlayerLapsingPrimary; }
+    get { return global::NotificationType.PlayerLapsingSecondary; }
   }
 
   public override bool Schedulable
