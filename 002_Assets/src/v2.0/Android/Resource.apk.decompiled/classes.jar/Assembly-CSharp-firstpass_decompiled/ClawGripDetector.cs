@@ -108,4 +108,9 @@ public class ClawGripDetector : MonoBehaviour
         this.OriginalRadius = this.Radius;
         WorldObjectFactory.on_world_object_collected_event += new Action<WorldObject>(this.on_world_object_collected_listener);
     }
+
+    private void OnDestroy()
+    {
+        WorldObjectFactory.on_world_object_collected_event -= new Action<WorldObject>(this.on_world_object_collected_listener);
+    }
 }

@@ -58,6 +58,13 @@ public class FlyoffScreenUpgrade : FlyoffBase
         ScreenBase.on_screen_show_event += on_screen_show_listener;
     }
 
+    protected override void remove_listeners()
+    {
+        base.remove_listeners();
+
+        ScreenBase.on_screen_show_event -= on_screen_show_listener;
+    }
+
     #endregion
     
     private void on_screen_show_listener(ScreenBase screen)
