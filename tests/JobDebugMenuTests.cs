@@ -31,6 +31,14 @@ public class JobDebugMenuTests
     }
 
     [Fact]
+    public void A_sub_menu_opened_from_a_later_page_of_a_long_menu_lists_its_entries_from_the_top()
+    {
+        string output = HostRun.Play(OPEN + "pick Statistics...;click WidgetDebug on_down_click;pick Grabs: 0;dump");
+
+        Assert.Contains("Drop-down List/+10 Grabs \"+10 Grabs\"", output);
+    }
+
+    [Fact]
     public void Delete_data_and_quit_ends_the_run_and_the_next_start_is_a_new_player()
     {
         string dir = SavedGame.player();
