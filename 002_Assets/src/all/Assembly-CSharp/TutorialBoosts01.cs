@@ -24,9 +24,9 @@ public class TutorialBoosts01 : TutorialBase
 	{
 		m_okay_button.SetActive(false);
 		ProductStandardBoost product = MonoBehaviourSingleton<ProductManager>.Instance.get_product(BoostType.MagnetClaw, PlayerResourceType.CurrencyPremium);
-		int num = (!(product != null)) ? 0 : product.Price.ChangeAmount;
-		MonoBehaviourSingleton<PlayerResourceManager>.Instance.add_amount(PlayerResourceType.CurrencyPremium, num, PlayerResourceSource.Tutorial);
-		float duration = MonoBehaviourSingleton<FlyoffManager>.Instance.show_popup_resource_flyoffs(this, PlayerResourceType.CurrencyPremium, num, 0f, m_flyoff_location);
+		int price = (!(product != null)) ? 0 : product.Price.ChangeAmount;
+		MonoBehaviourSingleton<PlayerResourceManager>.Instance.add_amount(PlayerResourceType.CurrencyPremium, price, PlayerResourceSource.Tutorial);
+		float duration = MonoBehaviourSingleton<FlyoffManager>.Instance.show_popup_resource_flyoffs(this, PlayerResourceType.CurrencyPremium, price, 0f, m_flyoff_location);
 		GameHelper.wait_to_call(this, delegate
 		{
 			dismiss();

@@ -22,8 +22,8 @@ public class TutorialBoosts02 : TutorialBase
 		base.on_show_start();
 		ProductBase.on_purchased_event += on_product_purchased_listener;
 		Boost boost = MonoBehaviourSingleton<BoostManager>.Instance.get_boost(BoostType.MagnetClaw);
-		float num = boost.ActivationDurationIAP / 60f;
-		m_label_duration.text = string.Format((!(num > 1f)) ? "{0} Minute" : "{0} Minutes", num.ToString("N0"));
+		float minutes = boost.ActivationDurationIAP / 60f;
+		m_label_duration.text = string.Format((!(minutes > 1f)) ? "{0} Minute" : "{0} Minutes", minutes.ToString("N0"));
 		ProductStandardBoost product = MonoBehaviourSingleton<ProductManager>.Instance.get_product(BoostType.MagnetClaw, PlayerResourceType.CurrencyPremium);
 		if (product != null)
 		{

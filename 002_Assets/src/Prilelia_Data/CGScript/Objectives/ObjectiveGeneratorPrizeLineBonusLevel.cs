@@ -34,14 +34,14 @@ public class ObjectiveGeneratorPrizeLineBonusLevel : ObjectiveGeneratorBase, IDi
 			{
 				return false;
 			}
-			int num = 0;
-			int num2 = 0;
+			int prizes_collected = 0;
+			int prizes_required = 0;
 			foreach (LootPrize prize in MonoBehaviourSingleton<PrizeManager>.Instance.get_prizes(prize_line.MachineType, prize_line.PrizeLineType, SortType.DisplayName))
 			{
-				num += Mathf.Min(prize.PrizeCount, prize.CurrentBonusLevelThreshold);
-				num2 += prize.CurrentBonusLevelThreshold;
+				prizes_collected += Mathf.Min(prize.PrizeCount, prize.CurrentBonusLevelThreshold);
+				prizes_required += prize.CurrentBonusLevelThreshold;
 			}
-			if (num2 != 0 && (float)num / (float)num2 < m_target_prize_line_completion_percentage)
+			if (prizes_required != 0 && (float)prizes_collected / (float)prizes_required < m_target_prize_line_completion_percentage)
 			{
 				return false;
 			}

@@ -38,25 +38,25 @@ public class ObjectiveGeneratorPrizeLineBonusLevelScaling : ObjectiveGeneratorSc
 			return list;
 		}
 		List<Machine> machines = MonoBehaviourSingleton<MachineManager>.Instance.Machines;
-		for (int num = machines.Count - 1; num >= 0; num--)
+		for (int i = machines.Count - 1; i >= 0; i--)
 		{
-			if (machines[num].Unlocked)
+			if (machines[i].Unlocked)
 			{
-				List<PrizeLine> prize_lines = MonoBehaviourSingleton<PrizeLineManager>.Instance.get_prize_lines(machines[num].MachineType);
+				List<PrizeLine> prize_lines = MonoBehaviourSingleton<PrizeLineManager>.Instance.get_prize_lines(machines[i].MachineType);
 				foreach (PrizeLine item in prize_lines)
 				{
 					if (item.IsMaxed)
 					{
 						continue;
 					}
-					int num2 = 0;
-					int num3 = 0;
+					int prizes_collected = 0;
+					int prizes_required = 0;
 					foreach (LootPrize prize in MonoBehaviourSingleton<PrizeManager>.Instance.get_prizes(item.MachineType, item.PrizeLineType, SortType.DisplayName))
 					{
-						num2 += Mathf.Min(prize.PrizeCount, prize.CurrentBonusLevelThreshold);
-						num3 += prize.CurrentBonusLevelThreshold;
+						prizes_collected += Mathf.Min(prize.PrizeCount, prize.CurrentBonusLevelThreshold);
+						prizes_required += prize.CurrentBonusLevelThreshold;
 					}
-					if (num3 != 0 && (float)num2 / (float)num3 >= m_target_prize_line_completion_percentage)
+					if (prizes_required != 0 && (float)prizes_collected / (float)prizes_required >= m_target_prize_line_completion_percentage)
 					{
 						list.Add(item);
 					}

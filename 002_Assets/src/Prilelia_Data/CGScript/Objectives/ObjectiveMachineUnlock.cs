@@ -24,13 +24,13 @@ public class ObjectiveMachineUnlock : ObjectiveBase
 				return 1f;
 			}
 			Machine previous_machine = MonoBehaviourSingleton<MachineManager>.Instance.get_previous_machine(MachineType);
-			int num = 0;
+			int previous_unlock_level = 0;
 			if (previous_machine != null)
 			{
-				num = previous_machine.UnlockLevel;
+				previous_unlock_level = previous_machine.UnlockLevel;
 			}
-			int total_xp_requirement = MonoBehaviourSingleton<Player>.Instance.get_total_xp_requirement(unlockLevel) - MonoBehaviourSingleton<Player>.Instance.get_total_xp_requirement(num);
-			return (float)(MonoBehaviourSingleton<PlayerResourceManager>.Instance.get_amount(PlayerResourceType.XP) - MonoBehaviourSingleton<Player>.Instance.get_total_xp_requirement(num)) / (float)((total_xp_requirement > 0) ? total_xp_requirement : 1);
+			int total_xp_requirement = MonoBehaviourSingleton<Player>.Instance.get_total_xp_requirement(unlockLevel) - MonoBehaviourSingleton<Player>.Instance.get_total_xp_requirement(previous_unlock_level);
+			return (float)(MonoBehaviourSingleton<PlayerResourceManager>.Instance.get_amount(PlayerResourceType.XP) - MonoBehaviourSingleton<Player>.Instance.get_total_xp_requirement(previous_unlock_level)) / (float)((total_xp_requirement > 0) ? total_xp_requirement : 1);
 		}
 	}
 

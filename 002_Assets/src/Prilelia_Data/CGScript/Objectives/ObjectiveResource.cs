@@ -34,19 +34,19 @@ public class ObjectiveResource : ObjectiveAcquisitionBase, ILootObjective
 
 	public bool is_final_loot(LootBase loot_base)
 	{
-		int num = 0;
+		int amount = 0;
 		foreach (RewardResourceBin binReward in loot_base.BinRewards)
 		{
 			if (binReward.ResourceType == ResourceType)
 			{
-				num += binReward.Amount;
+				amount += binReward.Amount;
 			}
 		}
 		if (loot_base is LootCapsuleResource lootCapsuleResource && lootCapsuleResource.RewardGenerator.Type == ResourceType)
 		{
-			num += UnityEngine.Mathf.CeilToInt((float)lootCapsuleResource.RewardGenerator.MinAmount);
+			amount += UnityEngine.Mathf.CeilToInt((float)lootCapsuleResource.RewardGenerator.MinAmount);
 		}
-		return num >= RequiredAcquisition - CurrentAcquisition;
+		return amount >= RequiredAcquisition - CurrentAcquisition;
 	}
 
 	protected override void load(string save_key)

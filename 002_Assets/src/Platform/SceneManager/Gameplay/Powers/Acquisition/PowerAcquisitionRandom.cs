@@ -48,8 +48,8 @@ public class PowerAcquisitionRandom : PowerBase {
     public override void activate(PowerActivationType type, int level) {
         base.activate(type, level);
 
-        int num = get_num_targets(level);
-        List<WorldObject> new_targets = get_new_targets(num);
+        int num_targets = get_num_targets(level);
+        List<WorldObject> new_targets = get_new_targets(num_targets);
         if (new_targets.Count == 0)
             return;
         m_targets.AddRange(new_targets);
@@ -72,14 +72,14 @@ public class PowerAcquisitionRandom : PowerBase {
         return result;
     }
 
-    private List<WorldObject> get_new_targets(int num) {
-        List<WorldObject> idle_world_objVects = GameHelperPC2.get_idle_world_objects (true);
+    private List<WorldObject> get_new_targets(int num_targets) {
+        List<WorldObject> idle_world_objects = GameHelperPC2.get_idle_world_objects (true);
         List<WorldObject> new_targets = new List<WorldObject>();
-        for (int i = 0; i < num; i++) {
-            WorldObject random_obj = GameHelper.get_random_entry (idle_world_objVects);
+        for (int i = 0; i < num_targets; i++) {
+            WorldObject random_obj = GameHelper.get_random_entry (idle_world_objects);
             new_targets.Add(random_obj);
-            idle_world_objVects.Remove(random_obj);
-            if (idle_world_objVects.Count == 0)
+            idle_world_objects.Remove(random_obj);
+            if (idle_world_objects.Count == 0)
                 break;
         }
 
