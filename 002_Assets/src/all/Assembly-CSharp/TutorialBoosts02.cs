@@ -27,7 +27,7 @@ public class TutorialBoosts02 : TutorialBase
 		ProductStandardBoost product = MonoBehaviourSingleton<ProductManager>.Instance.get_product(BoostType.MagnetClaw, PlayerResourceType.CurrencyPremium);
 		if (product != null)
 		{
-			string text = (m_label_cost.text = product.Price.ChangeAmount.ToString("N0"));
+			m_label_cost.text = product.Price.ChangeAmount.ToString("N0");
 		}
 	}
 

@@ -13,7 +13,7 @@ public class ObjectiveSellAnyPrize : ObjectiveAcquisitionBase
 
     public ObjectiveSellAnyPrize(string save_key) : base(save_key)
     {
-        if ((double) Progress >= 1.0)
+        if (Progress >= 1.0)
             return;
         LootPrize.on_prizes_sold_event += this.on_prizes_sold_listener;
     }
@@ -23,7 +23,7 @@ public class ObjectiveSellAnyPrize : ObjectiveAcquisitionBase
         CurrentAcquisition += count;
         if (ObjectiveBase.on_objective_progress_change_event != null)
             ObjectiveBase.on_objective_progress_change_event(this);
-        if ((double) Progress != 1.0)
+        if (Progress != 1.0)
             return;
         LootPrize.on_prizes_sold_event -= this.on_prizes_sold_listener;
         if (on_objective_completed_event_internal != null)

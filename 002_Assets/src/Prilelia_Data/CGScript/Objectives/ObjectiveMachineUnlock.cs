@@ -30,7 +30,7 @@ public class ObjectiveMachineUnlock : ObjectiveBase
 				previous_unlock_level = previous_machine.UnlockLevel;
 			}
 			int total_xp_requirement = MonoBehaviourSingleton<Player>.Instance.get_total_xp_requirement(unlockLevel) - MonoBehaviourSingleton<Player>.Instance.get_total_xp_requirement(previous_unlock_level);
-			return (float)(MonoBehaviourSingleton<PlayerResourceManager>.Instance.get_amount(PlayerResourceType.XP) - MonoBehaviourSingleton<Player>.Instance.get_total_xp_requirement(previous_unlock_level)) / (float)((total_xp_requirement > 0) ? total_xp_requirement : 1);
+			return (float)(MonoBehaviourSingleton<PlayerResourceManager>.Instance.get_amount(PlayerResourceType.XP) - MonoBehaviourSingleton<Player>.Instance.get_total_xp_requirement(previous_unlock_level)) / ((total_xp_requirement > 0) ? total_xp_requirement : 1);
 		}
 	}
 

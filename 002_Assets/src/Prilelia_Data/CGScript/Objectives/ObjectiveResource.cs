@@ -44,7 +44,7 @@ public class ObjectiveResource : ObjectiveAcquisitionBase, ILootObjective
 		}
 		if (loot_base is LootCapsuleResource lootCapsuleResource && lootCapsuleResource.RewardGenerator.Type == ResourceType)
 		{
-			amount += UnityEngine.Mathf.CeilToInt((float)lootCapsuleResource.RewardGenerator.MinAmount);
+			amount += UnityEngine.Mathf.CeilToInt(lootCapsuleResource.RewardGenerator.MinAmount);
 		}
 		return amount >= RequiredAcquisition - CurrentAcquisition;
 	}

@@ -123,9 +123,7 @@ public class WidgetMission : MonoBehaviour
 		m_widget_objective_icon.populate(objective);
 		m_button.isEnabled = !MissionSlot.Viewed;
 		UIHelper.set_text(m_label_descriptions, StringDefinitions.build_description(objective));
-		UILabel label_skip_cost = m_label_skip_cost;
-		int num = MissionSlot.Mission.Objective.SkipCost.ChangeAmount;
-		label_skip_cost.text = num.ToString();
+		m_label_skip_cost.text = MissionSlot.Mission.Objective.SkipCost.ChangeAmount.ToString();
 		WidgetRewardIcon.Options options = new WidgetRewardIcon.Options
 		{
 			reward = MissionSlot.Mission.Reward,

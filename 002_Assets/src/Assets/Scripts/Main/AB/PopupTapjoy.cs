@@ -18,7 +18,7 @@ public class PopupTapjoy : PopupBase
 		if (MonoBehaviourSingleton<Player>.Instance.Level >= ABVariables.INTERSTITIALS_UNLOCK_LEVEL.Value && MonoBehaviourSingleton<SaleManager>.Instance.is_sale_active(SaleManager.SaleType.TapjoySale))
 		{
 			TimeSpan timeSpan = DateTime.Now.Subtract(SaveSystem.get_date("PopupTapjoySale::LastDisplayTime", default(DateTime)));
-			if (timeSpan.TotalSeconds >= (double)ABVariables.TAPJOY_SALE_POPUP_COOLDOWN.Value)
+			if (timeSpan.TotalSeconds >= ABVariables.TAPJOY_SALE_POPUP_COOLDOWN.Value)
 			{
 				Pending = true;
 			}

@@ -2003,7 +2003,7 @@ public class WidgetDebug : MonoBehaviour
             go_back_a_menu();
         }
 
-        if (!((object)screen is ScreenPrizeLines))
+        if (!(screen is ScreenPrizeLines))
         {
             while (m_menu_stack.FirstOrDefault(x => x.Name == "on_prize_lines_menu") != null)
             {
@@ -2011,7 +2011,7 @@ public class WidgetDebug : MonoBehaviour
             }
         }
 
-        if (!((object)screen is ScreenPrizeWheel))
+        if (!(screen is ScreenPrizeWheel))
         {
             while (m_menu_stack.FirstOrDefault(x => x.Name == "on_prize_wheel_menu") != null)
             {

@@ -214,7 +214,7 @@ public class BoostManager : MonoBehaviourSingletonVersioned<BoostManager>
                     x.reset();
                 });
                 TimeSpan time_since_last_cross_promo = DateTime.Now - SaveSystem.get_date("BoostManager::CrossPromoShown");
-                if (ABVariables.CROSS_PROMO_TOAST_ENABLED.Value && MonoBehaviourSingleton<Player>.Instance.Level >= ABVariables.CROSS_PROMO_TOAST_UNLOCK_LEVEL.Value && time_since_last_cross_promo.TotalSeconds >= (double)ABVariables.CROSS_PROMO_TOAST_COOLDOWN.Value && CrossPromo.IsCrossPromotionReady && BoostManager.on_cross_promo_requested_event != null)
+                if (ABVariables.CROSS_PROMO_TOAST_ENABLED.Value && MonoBehaviourSingleton<Player>.Instance.Level >= ABVariables.CROSS_PROMO_TOAST_UNLOCK_LEVEL.Value && time_since_last_cross_promo.TotalSeconds >= ABVariables.CROSS_PROMO_TOAST_COOLDOWN.Value && CrossPromo.IsCrossPromotionReady && BoostManager.on_cross_promo_requested_event != null)
                 {
                     BoostManager.on_cross_promo_requested_event(true);
                     SaveSystem.set_date("BoostManager::CrossPromoShown", DateTime.Now);
