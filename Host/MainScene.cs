@@ -103,7 +103,13 @@ static class MainScene
         Resources.Register("UI/ScreenClaws", screen_claws());
         Resources.Register("UI/PopupClawSell", popup_message<PopupClawSell>(30));
         Resources.Register("UI/PopupClawAttribute", popup_message<PopupClawAttribute>(5));
-        Resources.Register("UI/PopupPlayerResourceInfo", popup_message<PopupPlayerResourceInfo>(30));
+        // a resource's info has one button; a currency's has two, to get it free and to the shop
+        GameObject resource_info = popup_message<PopupPlayerResourceInfo>(30);
+        UILabel[] buttons = { label(resource_info, "OK"), label(resource_info, "Free"), label(resource_info, "Shop") };
+        Array.ForEach(buttons, x => x.text = x.name);
+        set(resource_info.GetComponent<PopupPlayerResourceInfo>(), "m_display_single_button", new[] { buttons[0].gameObject },
+            "m_display_two_buttons", new[] { buttons[1].gameObject, buttons[2].gameObject });
+        Resources.Register("UI/PopupPlayerResourceInfo", resource_info);
         Resources.Register("UI/WidgetDebug", widget_debug());
         Resources.Register("UI/WidgetRewardIcon", widget_reward_icon());
         Resources.Register("UI/ScreenPrizeWheel", screen_prize_wheel());

@@ -59,6 +59,9 @@ public class JobUiTests
         Assert.DoesNotContain("[PopupGenericMessage]", d[1]);
         // a resource's info stays past PopupTimed's default second
         Assert.Contains("PopupPlayerResourceInfo/Title \"Gems\"", d[2]);
+        // a currency's info has its two buttons, not a resource's one
+        Assert.Contains("PopupPlayerResourceInfo/Shop \"Shop\"", d[2]);
+        Assert.DoesNotContain("PopupPlayerResourceInfo/OK", d[2]);
     }
 
     [Fact]
