@@ -53,7 +53,7 @@ public class RewardAnyPrize : RewardBase
         return save_key + "AcquisitionType";
     }
 
-    private string get_min_rarity_save_key(string save_key)
+    string get_min_rarity_save_key(string save_key)
     {
         return save_key + "MinRarity";
     }
