@@ -1,3 +1,4 @@
+using System;
 using Xunit;
 
 // Missions: a slot's mission shows on its toast and in the missions popup, progresses with each acquisition, can be
@@ -45,5 +46,28 @@ public class JobMissionsTests
         Assert.DoesNotContain("ToastMission0/Label", output.Substring(0, level_up));
         Assert.Contains("Level/Level \"2\"", output.Substring(level_up));
         Assert.Matches("ToastMission0/Label \"0 / [45]\"", output.Substring(level_up));
+    }
+
+    [Fact]
+    public void A_skipped_objective_counts_no_later_acquisition()
+    {
+        TestWorld.reset();
+        PlayerResourceChangeData cost = new PlayerResourceChangeData(PlayerResourceType.CurrencyPremium, 5);
+        ObjectiveBase[] objectives = { new ObjectiveAnyLoot("AnyLoot", cost, 6), new ObjectiveAnyClaw("AnyClaw", cost, 2) };
+        int changes = 0, completions = 0;
+        Action<ObjectiveBase> on_change = x => changes += Array.IndexOf(objectives, x) >= 0 ? 1 : 0;
+        ObjectiveBase.on_objective_progress_change_event += on_change;
+        foreach (ObjectiveBase objective in objectives)
+        {
+            objective.on_objective_completed_event += x => completions++;
+            objective.skip(true);
+        }
+
+        // a claw capsule: one loot acquired, one claw added
+        TestWorld.add<LootCapsuleClawPreset>(null, "Capsule", "m_data", new ClawSaveData()).on_acquisition(AcquisitionType.MissionReward);
+        ObjectiveBase.on_objective_progress_change_event -= on_change;
+        // each reported its skip, and nothing more
+        Assert.Equal(2, changes);
+        Assert.Equal(2, completions);
     }
 }

@@ -42,6 +42,12 @@ public abstract class ObjectiveAcquisitionLootBase : ObjectiveAcquisitionBase, I
     return true;
   }
 
+  protected override void on_skip()
+  {
+    base.on_skip();
+    LootBase.on_loot_acquired_event -= on_loot_acquired_listener;
+  }
+
   private void on_loot_acquired_listener(LootEventData loot_event_data)
   {
     if (!is_target(loot_event_data.loot))

@@ -29,6 +29,12 @@ public class ObjectiveAnyClaw : ObjectiveAcquisitionBase, ILootObjective
     return is_target(loot_base) && CurrentAcquisition == RequiredAcquisition - 1;
   }
 
+  protected override void on_skip()
+  {
+    base.on_skip();
+    ClawInventory.on_claw_added_event -= on_claw_added_listener;
+  }
+
   private void on_claw_added_listener(ClawSaveData data, AcquisitionType type)
   {
     CurrentAcquisition++;

@@ -69,6 +69,12 @@ public class ObjectiveAnyPrizeLineBonusLevel : ObjectiveAcquisitionBase, ILootOb
     return true;
   }
 
+  protected override void on_skip()
+  {
+    base.on_skip();
+    PrizeLine.on_prize_line_complete_event -= on_prize_line_complete_listener;
+  }
+
   private void on_prize_line_complete_listener(PrizeLine prize_line, AcquisitionType acquisition_type)
   {
     CurrentAcquisition++;

@@ -18,6 +18,12 @@ public class ObjectiveSellAnyPrize : ObjectiveAcquisitionBase
         LootPrize.on_prizes_sold_event += this.on_prizes_sold_listener;
     }
 
+    protected override void on_skip()
+    {
+        base.on_skip();
+        LootPrize.on_prizes_sold_event -= this.on_prizes_sold_listener;
+    }
+
     private void on_prizes_sold_listener(LootPrize prize, int count)
     {
         CurrentAcquisition += count;

@@ -89,6 +89,12 @@ public class ObjectiveMachineComplete : ObjectiveAcquisitionBase, ILootObjective
 		MachineType = SaveSystem.get_enum(get_machine_type_save_key(save_key), MachineType.Invalid);
 	}
 
+	protected override void on_skip()
+	{
+		base.on_skip();
+		PrizeLine.on_prize_line_complete_event -= on_prize_line_complete_listener;
+	}
+
 	private void on_prize_line_complete_listener(PrizeLine prize_line, AcquisitionType acquisition_type)
 	{
 		List<PrizeLine> prize_lines = MonoBehaviourSingleton<PrizeLineManager>.Instance.get_prize_lines(MachineType);

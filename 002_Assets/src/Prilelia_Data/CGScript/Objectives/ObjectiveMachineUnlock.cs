@@ -64,6 +64,13 @@ public class ObjectiveMachineUnlock : ObjectiveBase
 		MachineType = SaveSystem.get_enum(get_machine_type_save_key(save_key), MachineType.Invalid);
 	}
 
+	protected override void on_skip()
+	{
+		base.on_skip();
+		Player.on_level_increased_event -= on_level_increased_listener;
+		PlayerResource.on_resource_changed_event -= on_resource_changed_listener;
+	}
+
 	private void on_resource_changed_listener(PlayerResourceType player_resource_type, int amount, int delta, PlayerResourceSource source)
 	{
 		if (player_resource_type == PlayerResourceType.XP && ObjectiveBase.on_objective_progress_change_event != null)

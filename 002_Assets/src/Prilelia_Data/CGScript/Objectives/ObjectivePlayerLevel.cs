@@ -19,6 +19,12 @@ public class ObjectivePlayerLevel : ObjectiveAcquisitionBase
 		}
 	}
 
+	protected override void on_skip()
+	{
+		base.on_skip();
+		PlayerResource.on_resource_changed_event -= on_resource_changed_listener;
+	}
+
 	private void on_resource_changed_listener(PlayerResourceType type, int amount, int delta, PlayerResourceSource source)
 	{
 		if (type != PlayerResourceType.XP)

@@ -105,6 +105,12 @@ public class ObjectivePrizeLineBonusLevel : ObjectiveAcquisitionBase, ILootObjec
 		m_prize_line_type = SaveSystem.get_enum(get_prize_line_type_save_key(save_key), PrizeLineType.Invalid);
 	}
 
+	protected override void on_skip()
+	{
+		base.on_skip();
+		PrizeLine.on_prize_line_complete_event -= on_prize_line_complete_listener;
+	}
+
 	private void on_prize_line_complete_listener(PrizeLine prize_line, AcquisitionType acquisition_type)
 	{
 		if (MachineManager.CurrentMachineType != MachineType || prize_line.PrizeLineType != PrizeLineType)

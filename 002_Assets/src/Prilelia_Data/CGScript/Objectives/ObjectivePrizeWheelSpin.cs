@@ -19,6 +19,12 @@ public class ObjectivePrizeWheelSpin : ObjectiveAcquisitionBase
 		}
 	}
 
+	protected override void on_skip()
+	{
+		base.on_skip();
+		ScreenPrizeWheel.on_prize_wheel_spin_event -= on_prize_wheel_spin_listener;
+	}
+
 	private void on_prize_wheel_spin_listener(LootBase loot, bool free_spin)
 	{
 		CurrentAcquisition++;

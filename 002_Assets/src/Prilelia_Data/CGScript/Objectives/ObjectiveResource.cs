@@ -55,6 +55,12 @@ public class ObjectiveResource : ObjectiveAcquisitionBase, ILootObjective
 		ResourceType = SaveSystem.get_enum(get_player_resource_type_save_key(save_key), PlayerResourceType.Invalid);
 	}
 
+	protected override void on_skip()
+	{
+		base.on_skip();
+		PlayerResource.on_resource_changed_event -= on_resource_changed_listener;
+	}
+
 	private void on_resource_changed_listener(PlayerResourceType type, int new_value, int delta, PlayerResourceSource source)
 	{
 		if (ResourceType != type || source == PlayerResourceSource.PlayerActivatedRegen || delta <= 0)

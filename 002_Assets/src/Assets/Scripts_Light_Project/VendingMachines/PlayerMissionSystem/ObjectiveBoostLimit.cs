@@ -38,6 +38,13 @@ public class ObjectiveBoostLimit : ObjectiveAcquisitionBase, ILootObjective
 		return true;
 	}
 
+	protected override void on_skip()
+	{
+		base.on_skip();
+		Boost.on_boost_activated_event -= on_boost_activated_listener;
+		Boost.on_boost_deactivated_event -= on_boost_deactivated_listener;
+	}
+
 	private void on_boost_activated_listener(Boost boost, BoostActivationType activation_type, float time_added)
 	{
 		update_progress();

@@ -18,6 +18,12 @@ public class ObjectiveClawProc : ObjectiveAcquisitionBase
 		}
 	}
 
+	protected override void on_skip()
+	{
+		base.on_skip();
+		ClawBonusBase.on_claw_proc_event -= on_claw_proc_listener;
+	}
+
 	private void on_claw_proc_listener(ClawBonusBase claw_bonus)
 	{
 		CurrentAcquisition++;
