@@ -11,7 +11,11 @@ public class FlyoffTextUp : FlyoffBase
            build_paths();
         }
 
-        if (options.bezier_options.end != null && (options.bezier_options.end as Transform).position.y <= options.choreography_origin.transform.position.y)
+        if (this is FlyoffTextDown)
+        {
+            // FlyoffTextDown has picked its own path
+        }
+        else if (options.bezier_options.end != null && (options.bezier_options.end as Transform).position.y <= options.choreography_origin.transform.position.y)
         {
             m_bezier.Points = m_path_shifted;
         }
